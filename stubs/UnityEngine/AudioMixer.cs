@@ -1,0 +1,22 @@
+// Stand-in for Unity's AudioMixer: keeps the exposed parameter values set on it; nothing is mixed.
+using System.Collections.Generic;
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		Dictionary<string, float> values = new Dictionary<string, float>();
+
+		public bool SetFloat(string name, float value)
+		{
+			values[name] = value;
+			return true;
+		}
+
+		// False for a parameter never set.
+		public bool GetFloat(string name, out float value)
+		{
+			return values.TryGetValue(name, out value);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+// Stand-in for Unity's Bounds: an axis-aligned box given by its center and size.
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			this.center = center;
+			this.size = size;
+		}
+
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; }
+		public Vector3 extents { get { return size * 0.5f; } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
+
+		internal void Encapsulate(Vector3 point)
+		{
+			Vector3 lo = min, hi = max;
+			lo = new Vector3(System.Math.Min(lo.x, point.x), System.Math.Min(lo.y, point.y), System.Math.Min(lo.z, point.z));
+			hi = new Vector3(System.Math.Max(hi.x, point.x), System.Math.Max(hi.y, point.y), System.Math.Max(hi.z, point.z));
+			center = (lo + hi) * 0.5f;
+			size = hi - lo;
+		}
+	}
+}
