@@ -17,7 +17,8 @@ public static class Program
 		{
 			case "collider":
 				return Collider(args);
-			// case "game": GameHost.Run(args); return 0;
+			case "game":
+				return GameHost.Run(args);
 			default:
 				Console.Error.WriteLine(Usage);
 				return 1;

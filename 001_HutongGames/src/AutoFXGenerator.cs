@@ -38,9 +38,9 @@ public class AutoFXGenerator : MonoBehaviour
         }
         else
         {
-            // The timer is reset after the check, so a hit leaves a CheckCD plus MinimunCD wait.
-            PerformCheck();
+            // The timer is reset before the check, so a hit leaves a CheckCD plus MinimunCD wait.
             currentCD = CheckCD;
+            PerformCheck();
         }
 	}
 

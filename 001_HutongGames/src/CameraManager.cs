@@ -240,9 +240,8 @@ public class CameraManager : MonoBehaviour
     /// </summary>
     public void SetFocus(GameObject newFocus)
     {
-        // Falls back to FocusPriority.NoPriority, whatever slot that enum maps to.
         Debug.LogWarning("SetFocus: " + newFocus + " is deprecated, please use CameraApplyFocus Playmaker Custom Action instead. Priority set to puzzle.");
-        SetFocus(newFocus, Structs.FocusPriority.NoPriority);
+        SetFocus(newFocus, Structs.FocusPriority.Puzzle);
     }
 
     /// <summary>

@@ -24,8 +24,7 @@ public class EnemyWeaponManager : MonoBehaviour {
 
 	protected virtual void SetPlaymaker () {
 		bullets = enemyManager.GunFSM.FsmVariables.FindFsmInt("Bullets");
-		// Both fields read the same "Bullets" variable.
-		bulletReduction = enemyManager.GunFSM.FsmVariables.FindFsmInt("Bullets");
+		bulletReduction = enemyManager.GunFSM.FsmVariables.FindFsmInt("BulletReduction");
 	}
 	
 	protected virtual void Update () {

@@ -17,6 +17,7 @@ public class M01Grenade : MonoBehaviour {
 	protected virtual void Awake () {
 		this.gameManager = GameManager.Instance;
 		this.SetComponents();
+		this.skeleton.state.Complete += this.AnimationCompleted;
 	}
 
 	protected virtual void SetComponents () {

@@ -1,5 +1,5 @@
 using HutongGames.PlayMaker;
-using HutongGames.PlayMaker.FsmVariables;
+using static HutongGames.PlayMaker.FsmVariables;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using RiseAndShine;

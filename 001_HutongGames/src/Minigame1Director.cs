@@ -60,8 +60,7 @@ public class Minigame1Director: MonoBehaviour
              totalNumTargets += amount;
         }
 
-        // Before the first wave ends the label shows only the first wave's amount, not the total.
-        remainingTargetsCountLabel.text = SpawnAmounts[0].ToString();
+        remainingTargetsCountLabel.text = totalNumTargets.ToString();
 
         for (int i = 0; i < SpawnAmounts.Count; i++)
         {
@@ -91,9 +90,8 @@ public class Minigame1Director: MonoBehaviour
 
                 spawnedRigidbody2d.AddForce(new Vector2(randomXForce, randomYForce));
 
-                // j is compared with the number of waves, so delays happen only for the first
-                // SpawnAmounts.Count targets of each wave.
-                if (j < SpawnAmounts.Count)
+                // Every target of a wave but the last waits before the next one.
+                if (j < SpawnAmounts[i] - 1)
                 {
                     yield return new WaitForSeconds(SpawnDelays[i]);
                 }

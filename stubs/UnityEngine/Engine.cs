@@ -139,9 +139,12 @@ namespace UnityEngine
 					Call(behaviour, message);
 		}
 
-		/// <summary>Sends Awake, OnEnable and OnDisable where an object's or a behaviour's active state changed.</summary>
+		/// <summary>Sends Awake, OnEnable and OnDisable where an object's or a behaviour's active state changed;
+		/// while a scene loads they wait until the whole scene is built, as in Unity.</summary>
 		internal static void Refresh(GameObject go, Component only = null)
 		{
+			if (loading)
+				return;
 			if (only != null)
 			{
 				Refresh(only as Behaviour);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's SceneManager: loading a scene makes it the active one, destroys every
-// object not kept by DontDestroyOnLoad and raises sceneLoaded, where a host builds its content.
+// object not kept by DontDestroyOnLoad and raises sceneLoaded, where a host builds its content;
+// the scene's objects get Awake and OnEnable once it is built.
 using System;
 using System.Linq;
 
@@ -36,10 +37,10 @@ namespace UnityEngine.SceneManagement
 				Engine.pendingScene = sceneName;
 				return;
 			}
-			Engine.loading = true;
 			foreach (var go in Engine.objects.ToArray())
 				if (go.transform.parent == null && !go.keptOnLoad && !go.IsPrefab && !go.destroyed)
 					go.DestroyNow();
+			Engine.loading = true;
 			active = new Scene(sceneName);
 			try
 			{
@@ -49,6 +50,9 @@ namespace UnityEngine.SceneManagement
 			{
 				Engine.loading = false;
 			}
+			foreach (var go in Engine.objects.ToArray())
+				if (go.transform.parent == null)
+					Engine.Refresh(go);
 		}
 	}
 }

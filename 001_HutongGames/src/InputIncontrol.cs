@@ -1,0 +1,69 @@
+using InControl;
+
+/// <summary>
+/// Holds the player's action set.
+/// </summary>
+public class InputIncontrol
+{
+	public PlayerInputScheme PlayerInputScheme { get; private set; }
+
+	public InputIncontrol()
+	{
+		PlayerInputScheme = new PlayerInputScheme();
+	}
+}
+
+/// <summary>
+/// The player's actions, bound to the keyboard, the mouse and the gamepad.
+/// </summary>
+public class PlayerInputScheme : PlayerActionSet
+{
+	#region Actions
+	public PlayerAction Action, Reload, GrabGun, Shoot, Jump, Dash, ChangeAddon, ChangeBullet, MoveUp, MoveDown;
+	public PlayerAction MoveLeft, MoveRight, AimLeft, AimRight, AimUp, AimDown;
+	public PlayerTwoAxisAction Move, Aim;
+	#endregion
+
+	public PlayerInputScheme()
+	{
+		Action = Bind("Action", Key.E, InputControlType.Action2);
+		Reload = Bind("Reload", Key.R, InputControlType.Action3);
+		GrabGun = Bind("GrabGun", Key.LeftControl, InputControlType.LeftTrigger);
+		GrabGun.AddDefaultBinding(Mouse.RightButton);
+		Shoot = Bind("Shoot", Key.F, InputControlType.RightTrigger);
+		Shoot.AddDefaultBinding(Mouse.LeftButton);
+		Jump = Bind("Jump", Key.Space, InputControlType.Action1);
+		Dash = Bind("Dash", Key.LeftShift, InputControlType.Action4);
+		ChangeAddon = Bind("ChangeAddon", Key.Q, InputControlType.LeftBumper);
+		ChangeBullet = Bind("ChangeBullet", Key.Tab, InputControlType.RightBumper);
+		MoveUp = Bind("MoveUp", Key.UpArrow, InputControlType.LeftStickUp);
+		MoveDown = Bind("MoveDown", Key.DownArrow, InputControlType.LeftStickDown);
+		MoveLeft = Bind("MoveLeft", Key.LeftArrow, InputControlType.LeftStickLeft);
+		MoveRight = Bind("MoveRight", Key.RightArrow, InputControlType.LeftStickRight);
+		MoveUp.AddDefaultBinding(Key.W);
+		MoveDown.AddDefaultBinding(Key.S);
+		MoveLeft.AddDefaultBinding(Key.A);
+		MoveRight.AddDefaultBinding(Key.D);
+		Move = CreateTwoAxisPlayerAction(MoveLeft, MoveRight, MoveDown, MoveUp);
+		// With the keyboard and mouse, the game aims at the mouse pointer instead.
+		AimLeft = Bind("AimLeft", InputControlType.RightStickLeft);
+		AimRight = Bind("AimRight", InputControlType.RightStickRight);
+		AimUp = Bind("AimUp", InputControlType.RightStickUp);
+		AimDown = Bind("AimDown", InputControlType.RightStickDown);
+		Aim = CreateTwoAxisPlayerAction(AimLeft, AimRight, AimDown, AimUp);
+	}
+
+	PlayerAction Bind(string name, InputControlType control)
+	{
+		PlayerAction action = CreatePlayerAction(name);
+		action.AddDefaultBinding(control);
+		return action;
+	}
+
+	PlayerAction Bind(string name, Key key, InputControlType control)
+	{
+		PlayerAction action = Bind(name, control);
+		action.AddDefaultBinding(key);
+		return action;
+	}
+}
