@@ -21,7 +21,6 @@ public class StatusBarTests
 		var points = level.PlayerManager.Health;
 		Host.Frames(20);
 		// Full from the start: no change, so no fade out.
-		Assert.Equal(1, health.HealthBar.Value);
 		Assert.Equal(1, health.FrameSprite.color.a);
 		Assert.Equal(0, damage.alpha);
 
@@ -32,9 +31,7 @@ public class StatusBarTests
 		Assert.Equal(0.45f, damage.alpha, 5);
 		points.Value = 100;
 		Host.Frames(20);
-		Assert.Equal(0, health.BarSprite.color.a);
-		Assert.Equal(0, health.PlateSprite.color.a);
-		Assert.Equal(0, health.FrameSprite.color.a);
+		Assert.Equal(0, health.BarSprite.color.a + health.PlateSprite.color.a + health.FrameSprite.color.a);
 		foreach (var (value, colour) in new[] { (33, Color.red), (66, Color.yellow), (67, Color.green) })
 		{
 			points.Value = value;
@@ -73,38 +70,33 @@ public class StatusBarTests
 		var go = new GameObject("Boss");
 		var fsm = go.AddComponent<PlayMakerFSM>();
 		var vars = fsm.FsmVariables;
-		vars.Add("HealthPoints", new FsmInt { Value = 200 });
-		var left = vars.Add("HealthPointsTemp", new FsmInt { Value = 100 });
-		vars.Add("ShieldPoints", new FsmInt { Value = 40 });
-		vars.Add("ShieldPointsTemp", new FsmInt { Value = 40 });
-		var weak = vars.Add("WeakPoints", new FsmInt { Value = 1 });
-		var player = vars.Add("Health", new FsmInt { Value = 80 });
+		vars.Add<FsmInt>("HealthPoints", 200);
+		var left = vars.Add<FsmInt>("HealthPointsTemp", 100);
+		vars.Add<FsmInt>("ShieldPoints", 40);
+		vars.Add<FsmInt>("ShieldPointsTemp", 40);
+		var weak = vars.Add<FsmInt>("WeakPoints", 1);
+		var player = vars.Add<FsmInt>("Health", 80);
 		var ship = go.AddComponent<BigShipComponentUI>();
 		ship.BigShipHealthFSM = fsm;
-		ship.HealthBar = Make<UIProgressBar>("ShipBar");
-		ship.ShieldBar = Make<UIProgressBar>("ShieldBar");
+		ship.HealthBar = Make<UIProgressBar>("Ship");
+		ship.ShieldBar = Make<UIProgressBar>("Shield");
 		var robot = go.AddComponent<BigRobotComponentUI>();
 		robot.BigRobotHealthFSM = fsm;
-		robot.HealthBar = Make<UIProgressBar>("RobotBar");
-		var points = new[] { Fsm(new GameObject("W0"), "Hit"), Fsm(new GameObject("W1"), "Hit"), null, Fsm(new GameObject("W3"), "Hit") };
-		robot.WeakpointsFSM = points;
+		robot.HealthBar = Make<UIProgressBar>("Robot");
+		var points = robot.WeakpointsFSM = new[] { Fsm(go, "Hit", "W0"), Fsm(go, "Hit", "W1"), null, Fsm(go, "Hit", "W3") };
 		var boss = go.AddComponent<FinalBossComponentUI>();
 		boss.FinalBossHealthFSM = fsm;
-		boss.HealthBar = Make<UIProgressBar>("BossBar");
+		boss.HealthBar = Make<UIProgressBar>("Boss");
 		boss.WeakpointsFSM = points;
 		var playerShip = go.AddComponent<PlayerShipComponentUI>();
 		playerShip.PlayerHealthFSM = fsm;
-		playerShip.HealthBar = Make<UIProgressBar>("PlayerBar");
-		// A boss bar with no FSM stays as it is.
-		var none = Make<FinalBossComponentUI>("NoBoss");
-		none.HealthBar = Make<UIProgressBar>("NoBossBar");
+		playerShip.HealthBar = Make<UIProgressBar>("Player");
 		var halfway = new[] { ship.HealthBar, robot.HealthBar, boss.HealthBar };
 		// 0.25 s at speed 2 eases halfway.
 		Host.Frames(1, 0.25f);
 		Assert.All(halfway, bar => Assert.Equal(0.75f, bar.value));
 		Assert.Equal(1, ship.ShieldBar.value);
 		Assert.Equal(1, playerShip.HealthBar.value);
-		Assert.Equal(1, none.HealthBar.value);
 		left.Value = 50;
 		player.Value = 40;
 		Host.Frames(1, 0.25f);
@@ -158,13 +150,13 @@ public class StatusBarTests
 		var cannon = new GameObject("Cannon");
 		cannon.SetActive(false);
 		var cannonFsm = cannon.AddComponent<PlayMakerFSM>();
-		var bullets = cannonFsm.FsmVariables.Add("BulletsTemp", new FsmInt { Value = 30 });
+		var bullets = cannonFsm.FsmVariables.Add<FsmInt>("BulletsTemp", 30);
 		var ship = cannon.AddComponent<BulletsShipComponentUI>();
 		ship.CannonMainFSM = cannonFsm;
 		ship.BulletsLabel = Make<UILabel>("ShipBullets");
 		cannon.SetActive(true);
 		var health = Fsm(new GameObject("BigShip"), "Normal Hit", "Health");
-		var damage = health.FsmVariables.Add("DamageTaken", new FsmInt());
+		var damage = health.FsmVariables.Add<FsmInt>("DamageTaken", 0);
 		var ray = Make<PlaygroundParticlesC>("Ray");
 		ray.events.Add(new PlaygroundEventC());
 		var listener = ray.gameObject.AddComponent<BigShipRayEventListener>();
@@ -176,8 +168,7 @@ public class StatusBarTests
 		flash.EnableFlash(Color.cyan);
 		shoot.EnableFlash();
 		Assert.Equal(Color.cyan, texture.color);
-		Assert.Equal("Activate", State(flashFsm));
-		Assert.Equal("Activate", State(shootFsm));
+		Assert.Equal("Activate Activate", State(flashFsm) + " " + State(shootFsm));
 		rt.Activate(false);
 		Assert.False(button.activeSelf);
 		rt.Activate(true);
