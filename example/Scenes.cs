@@ -119,12 +119,29 @@ public static class Scenes
 		director.HiddenStarComponent.HiddenStars = new[] { Make<SpriteRenderer>("Star1"), Make<SpriteRenderer>("Star2"), Make<SpriteRenderer>("Star3") };
 		director.ContinueBtn = Button("Continue", director.ContinueBtnEvent);
 		director.NewGameBtn = Button("NewGame", director.NewGameBtnEvent);
+		Button("Tutorial", director.TutorialBtnEvent);
+		Button("ResetAll", director.ResetAllBtnEvent);
+		// Hardcore and the level buttons (named after their level keys) lock themselves until their save flags.
+		var hardcore = Button("Hardcore", director.NewGameHardcoreBtnEvent);
+		hardcore.gameObject.AddComponent<HardcoreModeLockCheck>().SceneButton = hardcore;
+		foreach (string level in new[] { "C01-S02", "C02-S03", "C03-S02" })
+		{
+			var button = Button(level, () => director.LoadEvent(level));
+			button.gameObject.AddComponent<SceneLockCheck>().SceneButton = button;
+		}
+		// The settings panel's return button (Escape or the gamepad's B) saves the sliders on the way back.
+		Button("Return", director.ReturnBtnEvent).gameObject.AddComponent<MenuReturnBtn>();
 		// The menu asks for the save first; "Enter" shows the main panel.
 		fsm.AddState("Splash", new Call { Enter = director.TryGetData });
 		fsm.AddState("Main", new Call { Enter = director.Initialize });
+		fsm.AddState("Configuration");
+		fsm.AddState("SaveSettings", new Call { Enter = director.SaveSettings });
 		fsm.AddTransition("Splash", "Enter", "Main");
 		fsm.AddTransition(null, "Menu", "Main");
 		fsm.AddTransition(null, "Return", "Main");
+		fsm.AddTransition(null, "Configuration", "Configuration");
+		fsm.AddTransition("Configuration", "Return", "SaveSettings");
+		fsm.AddTransition("SaveSettings", "FINISHED", "Main");
 	}
 
 	static Spine.SkeletonData PlayerSkeleton()
