@@ -28,6 +28,24 @@ public class Call : FsmStateAction
 	}
 }
 
+/// <summary>A scene trigger, as PlayMaker's TRIGGER ENTER 2D and TRIGGER EXIT 2D events: calls Enter and Exit with the other collider.</summary>
+public class Trigger : MonoBehaviour
+{
+	public Action<Collider2D> Enter, Exit;
+
+	void OnTriggerEnter2D(Collider2D other)
+	{
+		if (Enter != null)
+			Enter(other);
+	}
+
+	void OnTriggerExit2D(Collider2D other)
+	{
+		if (Exit != null)
+			Exit(other);
+	}
+}
+
 /// <summary>What a loaded level holds.</summary>
 public class Level
 {
@@ -38,6 +56,8 @@ public class Level
 	public CameraManager CameraManager;
 	public UILabel BulletsLabel, GrenadesLabel;
 	public Laser Laser;
+	// A coverage the player can slide to: a "Main" FSM with "Taken", "Left" and "Right" sides and a button skeleton.
+	public GameObject Coverage;
 }
 
 public static class Scenes
@@ -141,9 +161,18 @@ public static class Scenes
 		data.AddAttachment("default", "aiming_barrel_part", "parts/aiming_barrel_part");
 		data.AddAttachment("default", "hand_back", "parts/hand_back");
 		data.AddAttachment("normal", "head", "head_aiming");
-		foreach (string name in new[] { "respawn", "jump", "falling", "grabbing_gun", "aiming", "shooting", "recharging", "recharging_holstered",
-			"holstering_while_running", "dash_left_nogun", "dash_right_nogun", "dash_left_withgun", "dash_right_withgun", "mix_stop", "mix_walking", "mix_running" })
+		foreach (string name in new[] { "jump", "falling", "grabbing_gun", "aiming", "shooting", "holstering_while_running", "dash_left_nogun",
+			"dash_right_nogun", "dash_left_withgun", "dash_right_withgun", "mix_stop", "mix_walking", "mix_running", "running_to_slide", "cover", "uncover" })
 			data.AddAnimation(name, 0.5f);
+		data.AddAnimation("respawn", 0.5f).AddEvent(0.25f, "respawn_particles_02");
+		data.AddAnimation("recharging", 1.2f);
+		data.AddAnimation("recharging_holstered", 1.2f);
+		data.AddAnimation("cover_idle", 2f);
+		// A cut-scene clip: the player catches breath, then hands over to the other character.
+		var exchange = data.AddAnimation("exchange", 1f);
+		exchange.AddEvent(0.3f, "respiration");
+		exchange.AddEvent(0.5f, "blink");
+		exchange.AddEvent(0.6f, "playerexchange");
 		data.AddAnimation("idle", 2f);
 		data.AddAnimation("walking", 1f).AddEvent(0.5f, "dust_step_walking");
 		data.AddAnimation("running", 0.6f).AddEvent(0.3f, "dust_step");
@@ -161,7 +190,7 @@ public static class Scenes
 
 		// The player's pool of effects.
 		var pool = Make<SpawnPool>("Player_Pool");
-		foreach (string effect in new[] { "Player_FootstepDust", "Player_FallingDust" })
+		foreach (string effect in new[] { "Player_FootstepDust", "Player_FallingDust", "Player_DashDust", "RespawnParticles01", "RespawnParticles02" })
 		{
 			var dust = Engine.Prefab(effect);
 			dust.AddComponent<Autodespawn>().Delay = 0.5f;
@@ -193,6 +222,9 @@ public static class Scenes
 		var player = level.Player = Make("Player");
 		player.tag = "Player";
 		player.layer = 8;
+		var body = player.AddComponent<BoxCollider2D>();
+		body.size = new Vector2(1, 2);
+		body.offset = new Vector2(0, 1);
 		Make("PlayerFocus", player.transform).transform.localPosition = new Vector3(0, 1, 0);
 		var skeleton = Make<SkeletonAnimation>("Skeleton", player.transform);
 		skeleton.Initialize(PlayerSkeleton());
@@ -200,6 +232,7 @@ public static class Scenes
 		var manager = level.PlayerManager = player.AddComponent<PlayerManager>();
 		manager.PoolName = "Player_Pool";
 		manager.Root = player.transform;
+		manager.MouseCrosshairPrefab = MouseCrosshair();
 		var gun = player.AddComponent<PlayerGunManager>();
 		player.AddComponent<PlayerDirectionChecker>();
 		var aim = Make("Aim", player.transform);
@@ -228,6 +261,7 @@ public static class Scenes
 		director.PlayerManager = manager;
 		director.Antennas = new List<GameObject> { Make("Antenna", player.transform) };
 		director.CircleAntenna = Make("CircleAntenna", player.transform);
+		level.Coverage = Coverage(player.GetComponent<PlayerInput>());
 
 		// The HUD, which starts after the player's gun.
 		var ui = level.UI = Make<MainGameUIDirector>("HUD");
@@ -245,7 +279,45 @@ public static class Scenes
 		Fsm(ui.GemTypeComponentUI.gameObject, "Main");
 	}
 
-	/// <summary>The player's "Main" (movement and animation), "Health" and "Gun" FSMs.</summary>
+	/// <summary>The mouse crosshair the player shows while aiming with the mouse.</summary>
+	static GameObject MouseCrosshair()
+	{
+		var data = new Spine.SkeletonData();
+		data.AddBone("root", null, 0, 0, 0);
+		foreach (string name in new[] { "mc_holstered_to_normal", "mc_normal_to_holstered", "mc_shooting" })
+			data.AddAnimation(name, 0.3f);
+		data.AddAnimation("mc_idle", 1f);
+		data.AddAnimation("mc_holstered", 1f);
+		var crosshair = Engine.Prefab("MouseCrosshair");
+		crosshair.AddComponent<SkeletonAnimation>().Initialize(data, "mc_holstered", true);
+		return crosshair;
+	}
+
+	/// <summary>A coverage left of the start: its trigger offers it to the player, who covers at its far side.</summary>
+	static GameObject Coverage(PlayerInput input)
+	{
+		var zone = Make<BoxCollider2D>("Coverage");
+		var coverage = zone.gameObject;
+		coverage.transform.position = new Vector3(-8, 0, 0);
+		zone.isTrigger = true;
+		zone.size = new Vector2(5, 2);
+		zone.offset = new Vector2(0, 1);
+		Make("Left", coverage.transform).transform.localPosition = new Vector3(-1, 0, 0);
+		Make("Right", coverage.transform).transform.localPosition = new Vector3(1, 0, 0);
+		var button = new Spine.SkeletonData();
+		button.AddBone("root", null, 0, 0, 0);
+		button.AddAnimation("button_idle", 1f);
+		button.AddAnimation("button_press_animation", 0.5f);
+		Make<SkeletonAnimation>("Button", coverage.transform).Initialize(button, "button_idle", true);
+		Fsm(coverage, "Main").FsmVariables.Add("Taken", new FsmBool());
+		var trigger = coverage.AddComponent<Trigger>();
+		trigger.Enter = other => { if (other.gameObject.CompareTag("Player")) { input.CanCover(true); input.SetCoverage(coverage); } };
+		// The player keeps the coverage it last met: drawing the gun switches its collider off, holstering on again.
+		trigger.Exit = other => { if (other.gameObject.CompareTag("Player")) input.CanCover(false); };
+		return coverage;
+	}
+
+	/// <summary>The player's "Main" (movement, cover and animation), "Health" and "Gun" FSMs.</summary>
 	static void PlayerFsms(Level level, GameObject player)
 	{
 		var manager = level.PlayerManager;
@@ -265,40 +337,59 @@ public static class Scenes
 		gunFsm.AddState("Load", new Call { Enter = () => { gun.Bullets = gun.MaxBullets; gun.Grenades = gun.MaxGrenades; gun.RefreshBulletsUI(); } });
 
 		var main = Fsm(player, "Main");
-		main.FsmVariables.Add("Covered", new FsmBool());
+		var covered = main.FsmVariables.Add("Covered", new FsmBool());
 		main.FsmVariables.Add("TargetPosition", new FsmGameObject());
+		main.FsmVariables.Add("Coverage", new FsmGameObject());
 		// The level opens with the respawn at its statue.
 		main.AddState("Respawn", new Call { Enter = animator.Respawn });
 		main.AddState("Ready", new Call { Enter = manager.PlayerRespawnFromStatue });
 		main.AddTransition("Respawn", "AnimationCompleted", "Ready");
 		main.AddTransition("Ready", "FINISHED", "Idle");
-		State(main, "Idle", "Idle", animator.Idle, input.CheckIdleActions);
-		State(main, "Walking", "Walk", animator.Walk, input.CheckWalkingActions);
-		State(main, "Running", "Run", animator.Run, input.CheckRunningActions);
-		State(main, "Jumping", "Jump", animator.Jumping, input.CheckJumpingActions);
-		State(main, "DoubleJumping", "DoubleJump", animator.DoubleJumping, input.CheckDoubleJumpingActions);
-		State(main, "Falling", "Fall", animator.Falling, input.CheckFallingActions);
-		State(main, "Dashing", "Dash", animator.Dashing, input.CheckDashingActions);
+		State(main, covered, "Idle", "Idle", animator.Idle, input.CheckIdleActions);
+		State(main, covered, "Walking", "Walk", animator.Walk, input.CheckWalkingActions);
+		State(main, covered, "Running", "Run", animator.Run, input.CheckRunningActions);
+		State(main, covered, "Jumping", "Jump", animator.Jumping, input.CheckJumpingActions);
+		State(main, covered, "DoubleJumping", "DoubleJump", animator.DoubleJumping, input.CheckDoubleJumpingActions);
+		State(main, covered, "Falling", "Fall", animator.Falling, input.CheckFallingActions);
+		State(main, covered, "Dashing", "Dash", animator.Dashing, input.CheckDashingActions);
 		main.AddState("FinalDashing", new Call { Enter = input.CheckFinalDashingActions });
 		main.AddTransition("Dashing", "AnimationCompleted", "FinalDashing");
-		State(main, "GrabbingGun", "GrabbingGun", animator.TakeOnWeapon, null);
+		State(main, covered, "GrabbingGun", "GrabbingGun", () => { input.ResetAiming(); animator.TakeOnWeapon(); }, input.CheckGrabbingGunActions);
 		main.AddTransition("GrabbingGun", "AnimationCompleted", "Aiming");
-		State(main, "Aiming", "Aim", animator.Aim, () => { input.CheckAimingActions(); input.CheckAiming(); });
-		State(main, "AimWalking", "AimWalk", animator.AimingWalk, () => { input.CheckAimWalkingActions(2); input.CheckAiming(); });
-		State(main, "Shooting", "Shoot", () => { animator.Shoot(); gun.DoBulletReduction(); gun.RefreshBulletsUI(); }, null);
+		State(main, covered, "Aiming", "Aim", () => { animator.Aim(); manager.ActivateMouseCrosshair(); }, () => { input.CheckAimingActions(); input.CheckAiming(); });
+		State(main, covered, "AimWalking", "AimWalk", animator.AimingWalk, () => { input.CheckAimWalkingActions(2); input.CheckAiming(); });
+		State(main, covered, "Shooting", "Shoot", () => { animator.Shoot(); manager.SetMouseCrosshairForShooting(); gun.DoBulletReduction(); gun.RefreshBulletsUI(); }, null);
 		main.AddTransition("Shooting", "AnimationCompleted", "Aiming");
-		State(main, "HolsteringGun", "HolsteringGun", animator.TakeOffWeapon, null);
+		State(main, covered, "HolsteringGun", "HolsteringGun", () => { animator.TakeOffWeapon(); manager.DeactivateMouseCrosshair(); input.CoverageActivation(true); }, null);
 		main.AddTransition("HolsteringGun", "AnimationCompleted", "Idle");
-		State(main, "Reloading", "Reload", animator.Reload, () => input.CheckReloadingActions(2));
+		State(main, covered, "Reloading", "Reload", animator.Reload, () => input.CheckReloadingActions(2));
 		main.AddState("Reloaded", new Call { Enter = () => { gun.Bullets = gun.MaxBullets; gun.RefreshBulletsUI(); } });
 		main.AddTransition("Reloading", "AnimationCompleted", "Reloaded");
 		main.AddTransition("Reloaded", "FINISHED", "Idle");
+
+		// Cover: the slide (or the walk, "Going") to the coverage's side, then covered until Action or a push away.
+		State(main, covered, "Going", "Going", animator.Going, input.GoTarget);
+		main.AddState("TargetReached", new Call { Enter = () => input.x = 0 });
+		main.AddTransition("Going", "TargetReached", "TargetReached");
+		main.AddTransition("TargetReached", "FINISHED", "Idle");
+		State(main, covered, "Sliding", "Slide", animator.Slide, input.GoTargetSlide);
+		State(main, covered, "Covering", "Cover", () => { input.x = 0; animator.Cover(); }, null, true);
+		main.AddTransition("Covering", "AnimationCompleted", "IdleCovered");
+		main.AddState("IdleCovered", new Call { Enter = () => { covered.Value = true; animator.IdleCovered(); }, Every = input.CheckIdleCoveredActions });
+		main.AddState("Uncovering", new Call { Enter = animator.Uncover });
+		main.AddTransition("IdleCovered", "Cover", "Uncovering");
+		main.AddTransition("Uncovering", "AnimationCompleted", "Idle");
+
+		// The controller's stops and starts do not cut these states short: their own input or clip ends them.
+		foreach (string state in new[] { "Dashing", "GrabbingGun", "Aiming", "AimWalking", "Sliding", "Covering", "IdleCovered" })
+			foreach (string eventName in new[] { "Idle", "Walk", "Run" })
+				main.AddTransition(state, eventName, state);
 	}
 
-	/// <summary>A state reached by its event from anywhere, that plays on entering and reads input each frame.</summary>
-	static void State(PlayMakerFSM fsm, string name, string eventName, Action enter, Action every)
+	/// <summary>A state reached by its event from anywhere, that plays on entering and reads input each frame; "Covered" says whether it is behind a coverage.</summary>
+	static void State(PlayMakerFSM fsm, FsmBool covered, string name, string eventName, Action enter, Action every, bool isCovered = false)
 	{
-		fsm.AddState(name, new Call { Enter = enter, Every = every });
+		fsm.AddState(name, new Call { Enter = () => { covered.Value = isCovered; enter(); }, Every = every });
 		fsm.AddTransition(null, eventName, name);
 	}
 }
