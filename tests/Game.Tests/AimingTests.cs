@@ -168,7 +168,9 @@ public class AimingTests
 		aimer.Movement();
 		Assert.Equal(Screen.width, Camera.main.WorldToScreenPoint(aimer.transform.position).x, 1);
 		Input.Press(KeyCode.Mouse1);
+		float z = aimer.transform.position.z;
 		aimer.Movement();
+		Assert.Equal(z, aimer.transform.position.z, 3);
 		Assert.Equal(Camera.main.WorldToScreenPoint(aimer.transform.position).x, Screen.width - (Screen.width - 1500) * 0.2f, 1);
 	}
 }

@@ -79,7 +79,7 @@ public class PlayerControlTests
 
 		// The vertical push adds to x and snaps past 0.9; |x| picks walking or running.
 		Stick(0.6f, 0.4f);
-		Host.Frames(3);
+		Host.Frames(1);
 		Assert.Equal(1f, input.x);
 		Assert.Equal("Running", State(level));
 		Stick(0.4f, -0.3f);
