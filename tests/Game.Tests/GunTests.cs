@@ -169,7 +169,7 @@ public class GunTests
 		level.PlayerManager.MainFSM.SendEvent("Aim");
 		gun.ChangeGem(1);
 		Assert.True(level.Director.Antennas[0].activeSelf && level.Director.CircleAntenna.activeSelf);
-		level.PlayerManager.MainFSM.SendEvent("Idle");
+		level.PlayerManager.MainFSM.SendEvent("HolsteringGun");
 		gun.ChangeGem(1);
 		Assert.False(level.Director.Antennas[0].activeSelf);
 		Assert.True(level.Director.CircleAntenna.activeSelf);
