@@ -94,7 +94,7 @@ public class EnemyTests
 			Host.Frames(1);
 		Vector3 self = enemy.transform.position, target = player.transform.position;
 		Assert.InRange(self.x - target.x, 2.5f, 3);
-		// Aimed from the arm bone (1 above the feet) at 0.5 above the target, mirrored as the skeleton faces left.
+		// From the arm bone (1 up) to 0.5 above the target, mirrored as it faces left.
 		float angle = Mathf.Atan2(target.y + 0.5f - (self.y + 1), target.x - self.x) * Mathf.Rad2Deg;
 		Assert.Equal(180 - angle, enemy.Skeleton.skeleton.FindBone("parent_aiming_bone").Rotation, 3);
 
@@ -122,7 +122,7 @@ public class EnemyTests
 		Assert.Equal(4, move.DistanceToTarget(target));
 		Assert.Equal(0, move.DistanceToTarget(null));
 
-		// Facing by the movement's sign; while "Aiming" it holds; a turn during "AimWalking" flips the aim.
+		// Facing by the movement's sign, held while "Aiming"; a turn while "AimWalking" flips the aim.
 		move.x = -0.3f;
 		Host.Frames(1);
 		Assert.Equal(-1, facing.CurrentDirection);
