@@ -7,7 +7,7 @@ using Xunit;
 public class ProjectileTests
 {
 	// A projectile's object, asleep until its scripts are added, and its "Main" FSM.
-	static PlayMakerFSM Main(string name, float speed)
+	static PlayMakerFSM MainFsm(string name, float speed)
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
@@ -21,7 +21,7 @@ public class ProjectileTests
 	public void BulletFliesAlongItsFacingWithoutGravityAndRebounds()
 	{
 		Host.Boot();
-		var main = Main("Bullet", 300);
+		var main = MainFsm("Bullet", 300);
 		var go = main.gameObject;
 		go.transform.rotation = Quaternion.Euler(0, 0, 90);
 		var body = go.AddComponent<Rigidbody2D>();
@@ -56,7 +56,7 @@ public class ProjectileTests
 	public void SphericBulletHeadsForItsTargetAndStops()
 	{
 		Host.Boot();
-		var main = Main("Sphere", 6);
+		var main = MainFsm("Sphere", 6);
 		var target = main.FsmVariables.Add("Target", new FsmGameObject());
 		var sphere = main.gameObject.AddComponent<SphericBullet>();
 		var t = sphere.transform;
@@ -84,7 +84,7 @@ public class ProjectileTests
 	public void GrenadeVelocitiesAndAnimations()
 	{
 		Host.Boot();
-		var main = Main("Grenade", 0);
+		var main = MainFsm("Grenade", 0);
 		var go = main.gameObject;
 		go.transform.position = new Vector3(2, 1, 0);
 		var data = new Spine.SkeletonData();
