@@ -14,6 +14,9 @@ static class Host
 
 	public static void Boot(string save = null)
 	{
+		// A fresh save folder replaces the last test's.
+		if (save == null && Save != null && Directory.Exists(Save))
+			Directory.Delete(Save, true);
 		Save = save ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		Scenes.Boot(Save);
 	}
