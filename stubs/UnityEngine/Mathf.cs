@@ -38,18 +38,6 @@ namespace UnityEngine
 			return a + (b - a) * Clamp01(t);
 		}
 
-		internal static bool Approximately(float a, float b)
-		{
-			return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
-		}
-
-		internal static float MoveTowards(float current, float target, float maxDelta)
-		{
-			if (Math.Abs(target - current) <= maxDelta)
-				return target;
-			return current + Sign(target - current) * maxDelta;
-		}
-
 		// Critically damped spring (Game Programming Gems 4, ch. 1.10), with no speed limit.
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{

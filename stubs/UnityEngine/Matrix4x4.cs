@@ -1,4 +1,4 @@
-// Stand-in for Unity's Matrix4x4: an affine transform matrix (identity, TRS, transforming points).
+// Stand-in for Unity's Matrix4x4: an affine transform matrix (identity, transforming points).
 namespace UnityEngine
 {
 	public struct Matrix4x4
@@ -12,19 +12,6 @@ namespace UnityEngine
 		public static Matrix4x4 identity
 		{
 			get { return new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f }; }
-		}
-
-		internal static Matrix4x4 TRS(Vector3 pos, Quaternion rot, Vector3 scale)
-		{
-			Vector3 c0 = rot.Rotate(Vector3.right) * scale.x;
-			Vector3 c1 = rot.Rotate(Vector3.up) * scale.y;
-			Vector3 c2 = rot.Rotate(Vector3.forward) * scale.z;
-			return new Matrix4x4
-			{
-				m00 = c0.x, m01 = c1.x, m02 = c2.x, m03 = pos.x,
-				m10 = c0.y, m11 = c1.y, m12 = c2.y, m13 = pos.y,
-				m20 = c0.z, m21 = c1.z, m22 = c2.z, m23 = pos.z,
-			};
 		}
 
 		internal Vector3 MultiplyPoint(Vector3 p)
