@@ -36,7 +36,7 @@ public class CannonController : MonoBehaviour {
 				if(Mathf.Abs(deltaY) + Mathf.Abs(deltaX) > 0.3f || Mathf.Abs(deltaX) > 0.3f){
 					angle = Mathf.Atan2(deltaY,deltaX) * Mathf.Rad2Deg;				
 					
-					if(angle > -90 || angle < 90) {
+					if(angle > -90 && angle < 90) {
 						// Limits the cannon to a range, by default -60 to +60 degrees around
 						// horizontal.
 						angle = Mathf.Clamp(angle, -MaxRotationAngleDown, MaxRotationAngleUp);
@@ -56,7 +56,7 @@ public class CannonController : MonoBehaviour {
 				targetDirection = Camera.main.ScreenToWorldPoint(targetDirection);														
 				angle = Mathf.Atan2(targetDirection.y - this.transform.position.y, targetDirection.x - this.transform.position.x)*Mathf.Rad2Deg;				
 				
-				if(angle > -90 || angle < 90) {					
+				if(angle > -90 && angle < 90) {					
 					
 					angle = Mathf.Clamp(angle, -MaxRotationAngleDown, MaxRotationAngleUp);
 					Vector3 targetRotation = new Vector3(this.transform.rotation.eulerAngles.x, this.transform.rotation.eulerAngles.y, angle);

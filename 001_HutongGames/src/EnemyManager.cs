@@ -36,7 +36,8 @@ public class EnemyManager : MonoBehaviour {
 		// Assumes FSMs named "Main", "Health" and "Gun" exist on this object. The "Main" one must
 		// also exist because its variables are read straight away.
 		this.SetPlaymaker();
-		this.skeleton.state.Event += this.Event;
+		if(this.skeleton != null)
+			this.skeleton.state.Event += this.Event;
 	}
 
 	protected virtual void SetComponents () {

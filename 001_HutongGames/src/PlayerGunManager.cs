@@ -663,11 +663,9 @@ public class PlayerGunManager : MonoBehaviour
 		}
 		else
 		{
-			// The index is reset to 0 only when the gem UI exists. Otherwise the out-of-range
-			// saved value stays in actualGem.
+			actualGem = 0;
 			if (gameManager.MainGameUIDirector.GemTypeComponentUI != null)
 			{
-				actualGem = 0;
 				gameManager.MainGameUIDirector.GemTypeComponentUI.ChangeGem(GemTypes[0]);
 			}
 		}

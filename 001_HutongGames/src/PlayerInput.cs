@@ -795,18 +795,18 @@ public class PlayerInput : RaycastCharacterInput
 		if (playerSide.Equals(DirectionX.Right)) {
 			if (left != null) {
 				coverSide = "Left";
-				targetPosition = left.gameObject;
+				targetPosition.Value = left.gameObject;
 			} else {
 				coverSide = "Right";
-				targetPosition = right.gameObject;
+				targetPosition.Value = right.gameObject;
 			}
 		} else {
 			if (right != null) {
 				coverSide = "Right";
-				targetPosition = right.gameObject;
+				targetPosition.Value = right.gameObject;
 			} else {
 				coverSide = "Left";
-				targetPosition = left.gameObject;
+				targetPosition.Value = left.gameObject;
 			}
 		}
 	}

@@ -378,10 +378,9 @@ namespace SpriteColliderGenerator
 		public static void Convex(ref List<Vector2> vertices)
 		{
 			// The first sort places the top-most vertex first, breaking ties by largest x. That
-			// vertex is the pivot for the polar sort. The differences are rounded to whole
-			// numbers, so values less than 0.5 apart count as equal.
+			// vertex is the pivot for the polar sort.
 			vertices.Sort ((v0, v1) => Math.Abs (v0.y - v1.y) < float.Epsilon ?
-				Mathf.RoundToInt (v1.x - v0.x) : Mathf.RoundToInt (v0.y - v1.y));
+				Math.Sign (v1.x - v0.x) : Math.Sign (v0.y - v1.y));
 			var o = vertices [0];
 			vertices.Sort ((v0, v1) => ByPolarOrder (o, v0, v1));
 
@@ -405,8 +404,8 @@ namespace SpriteColliderGenerator
 
 
 		/// <summary>
-		/// The pivot always sorts first. Points at the same angle are ordered by the same rounded
-		/// y/x rule as the first sort.
+		/// The pivot always sorts first. Points at the same angle are ordered by the same y/x
+		/// rule as the first sort.
 		/// </summary>
 		private static int ByPolarOrder(Vector2 o, Vector2 v0, Vector2 v1)
 		{
@@ -418,7 +417,7 @@ namespace SpriteColliderGenerator
 
 			if (Math.Abs(a - b) < float.Epsilon) {
 				return Math.Abs (v0.y - v1.y) < float.Epsilon ?
-					Mathf.RoundToInt(v1.x - v0.x) : Mathf.RoundToInt(v0.y - v1.y);
+					Math.Sign(v1.x - v0.x) : Math.Sign(v0.y - v1.y);
 			}
 
 			return a > b ? 1 : -1;

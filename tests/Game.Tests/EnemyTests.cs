@@ -41,12 +41,13 @@ public class EnemyTests
 	}
 
 	// An enemy as its prefab sets it up (FSMs, skeleton, scripts), all woken together.
-	static Soldier Enemy(float x, bool flying = false)
+	static Soldier Enemy(float x, bool flying = false, bool skeleton = true)
 	{
 		var go = new GameObject("Soldier");
 		go.SetActive(false);
 		go.transform.position = new Vector3(x, 0, 0);
-		Skeleton(go, "soldier");
+		if (skeleton)
+			Skeleton(go, "soldier");
 		var main = Fsm(go, "Main");
 		main.FsmVariables.Add("Target", new FsmGameObject());
 		Fsm(go, "Health");
@@ -175,6 +176,11 @@ public class EnemyTests
 		enemy.Movement.x = 0;
 		Host.Frames(1);
 		Assert.Equal(10, turbine.Rotation, 3);
+
+		// An enemy without a skeleton wakes without an error.
+		Enemy(0, skeleton: false);
+		Host.Frames(1);
+		Assert.DoesNotContain(Engine.Log, line => line.StartsWith("Exception"));
 	}
 
 	[Fact]

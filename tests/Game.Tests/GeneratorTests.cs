@@ -27,10 +27,10 @@ public class GeneratorTests
 		return Sprite.Create(texture, new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), pixelsPerUnit);
 	}
 
-	static List<List<Vector2>> Outline(string rows, bool fill = false, Generator.ConvexOption convex = Generator.ConvexOption.None)
+	static List<List<Vector2>> Outline(string rows, bool fill = false, Generator.ConvexOption convex = Generator.ConvexOption.None, float pixelsPerUnit = 1)
 	{
 		var go = new GameObject();
-		Generator.Generate(go, Mask(rows), c => c.a > 0.5f, fill, convex);
+		Generator.Generate(go, Mask(rows, pixelsPerUnit), c => c.a > 0.5f, fill, convex);
 		var collider = go.GetComponent<PolygonCollider2D>();
 		return Enumerable.Range(0, collider.pathCount).Select(i => collider.GetPath(i).ToList()).ToList();
 	}
@@ -82,6 +82,14 @@ public class GeneratorTests
 		var hull = Outline("#..#", convex: Generator.ConvexOption.FullConvex).Single();
 		Assert.Equal(4, hull.Count);
 		Assert.Equal(4, Math.Abs(Area(hull)));
+		// At 100 pixels per unit corners lie 0.01 apart: the hull of a disc still turns one way only.
+		var disc = Outline("..##..|.####.|######|######|.####.|..##..", convex: Generator.ConvexOption.FullConvex, pixelsPerUnit: 100).Single();
+		Assert.Equal(8, disc.Count);
+		for (var i = 0; i < disc.Count; i++)
+		{
+			Vector2 a = disc[i], b = disc[(i + 1) % disc.Count], c = disc[(i + 2) % disc.Count];
+			Assert.True((b.x - a.x) * (c.y - b.y) - (b.y - a.y) * (c.x - b.x) < 0);
+		}
 
 		Assert.Throws<NullReferenceException>(() => Generator.Generate(new GameObject(), Mask("#"), null));
 	}

@@ -7,10 +7,11 @@ using Xunit;
 /// <summary>H7: the gun, its ammunition and the HUD.</summary>
 public class GunTests
 {
-	static bool bare;
+	static bool bare, gemless;
 
 	// Opens a level from a checkpoint. The HUD's type FSMs get a state per event they are sent;
-	// a bare level has no loading "Gun" FSM (its bullets start at 3) and a hidden grenade frame.
+	// a bare level has no loading "Gun" FSM (its bullets start at 3) and a hidden grenade frame;
+	// a gemless one has no gem HUD.
 	static Level Load(string scene, int checkpoint, bool bareLevel = false)
 	{
 		bare = bareLevel;
@@ -26,7 +27,11 @@ public class GunTests
 		SceneManager.sceneLoaded -= Built;
 		var ui = Scenes.Level.UI;
 		Shows(ui.BulletTypeComponentUI.gameObject, "Normal", "Electric");
-		Shows(ui.GemTypeComponentUI.gameObject, "NoGem", "Control", "Explosive");
+		if (gemless)
+			ui.GemTypeComponentUI = null;
+		else
+			Shows(ui.GemTypeComponentUI.gameObject, "NoGem", "Control", "Explosive");
+		gemless = false;
 		if (!bare)
 			return;
 		var gunFsm = PlayMakerFSM.FindFsmOnGameObject(Scenes.Level.Player, "Gun");
@@ -211,5 +216,12 @@ public class GunTests
 		Tap(KeyCode.Tab);
 		Assert.Empty(MasterAudio.Playing);
 		Assert.Equal(1, GameManager.Instance.LastBullet);
+
+		// Without a gem HUD the gem falls back too, and a shot still takes a bullet.
+		gemless = true;
+		level = Load("Tutorial-S01", 0);
+		Assert.Equal(0, level.PlayerManager.GunManager.ActualGem);
+		level.PlayerManager.MainFSM.SendEvent("Shoot");
+		Assert.Equal("9", level.BulletsLabel.text);
 	}
 }

@@ -170,6 +170,16 @@ public class PlayerControlTests
 		Host.Frames(20);
 		Assert.Equal("Idle", State(level));
 		Assert.False(player.Covered.Value);
+
+		// A target that the FSM sets afterwards is the one the player goes to, covering there at
+		// the coverage it kept.
+		var spot = new GameObject("Spot");
+		spot.transform.position = new Vector3(-3, 0, 0);
+		player.MainFSM.FsmVariables.FindFsmGameObject("TargetPosition").Value = spot;
+		player.MainFSM.SendEvent("Going");
+		Host.Frames(30);
+		Assert.Equal(-3f, t.position.x);
+		Assert.Equal("Covering", State(level));
 	}
 
 	[Fact]

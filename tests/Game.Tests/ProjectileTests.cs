@@ -162,6 +162,11 @@ public class ProjectileTests
 		gun.HandleGun();
 		Assert.Equal(60, cannon.Angle, 3);
 		Assert.Equal(358.5f, gun.transform.rotation.eulerAngles.z, 3);
+		// Aimed behind, the cannon keeps its angle.
+		pad.RightStick.Set(-1, -0.5f);
+		cannon.Aim();
+		Assert.Equal(60, cannon.transform.rotation.eulerAngles.z, 3);
+		pad.RightStick.Set(0.05f, -0.2f);
 		trigger.Press();
 		cannon.Aim();
 		gun.HandleGun();
