@@ -210,7 +210,9 @@ public static class Scenes
 		foreach (string effect in new[] { "Player_FootstepDust", "Player_FallingDust", "Player_DashDust", "RespawnParticles01", "RespawnParticles02" })
 		{
 			var dust = Engine.Prefab(effect);
-			dust.AddComponent<Autodespawn>().Delay = 0.5f;
+			var despawn = dust.AddComponent<Autodespawn>();
+			despawn.PoolName = "Player_Pool";
+			despawn.Delay = 0.5f;
 			pool.prefabs.Add(dust.transform);
 		}
 

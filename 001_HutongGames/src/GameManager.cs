@@ -90,8 +90,6 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	public void NewGame(bool hardcore)
 	{
-		foreach (string level in Levels)
-			SaveGameManager.SetBool(level, false);
 		SaveGameManager.SetBool("GameStarted", true);
 		SaveGameManager.SetBool("HardcoreMode", hardcore);
 	}

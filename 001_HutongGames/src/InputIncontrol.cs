@@ -20,7 +20,6 @@ public class PlayerInputScheme : PlayerActionSet
 {
 	#region Actions
 	public PlayerAction Action, Reload, GrabGun, Shoot, Jump, Dash, ChangeAddon, ChangeBullet, MoveUp, MoveDown;
-	public PlayerAction MoveLeft, MoveRight, AimLeft, AimRight, AimUp, AimDown;
 	public PlayerTwoAxisAction Move, Aim;
 	#endregion
 
@@ -38,19 +37,19 @@ public class PlayerInputScheme : PlayerActionSet
 		ChangeBullet = Bind("ChangeBullet", Key.Tab, InputControlType.RightBumper);
 		MoveUp = Bind("MoveUp", Key.UpArrow, InputControlType.LeftStickUp);
 		MoveDown = Bind("MoveDown", Key.DownArrow, InputControlType.LeftStickDown);
-		MoveLeft = Bind("MoveLeft", Key.LeftArrow, InputControlType.LeftStickLeft);
-		MoveRight = Bind("MoveRight", Key.RightArrow, InputControlType.LeftStickRight);
+		PlayerAction moveLeft = Bind("MoveLeft", Key.LeftArrow, InputControlType.LeftStickLeft);
+		PlayerAction moveRight = Bind("MoveRight", Key.RightArrow, InputControlType.LeftStickRight);
 		MoveUp.AddDefaultBinding(Key.W);
 		MoveDown.AddDefaultBinding(Key.S);
-		MoveLeft.AddDefaultBinding(Key.A);
-		MoveRight.AddDefaultBinding(Key.D);
-		Move = CreateTwoAxisPlayerAction(MoveLeft, MoveRight, MoveDown, MoveUp);
+		moveLeft.AddDefaultBinding(Key.A);
+		moveRight.AddDefaultBinding(Key.D);
+		Move = CreateTwoAxisPlayerAction(moveLeft, moveRight, MoveDown, MoveUp);
 		// With the keyboard and mouse, the game aims at the mouse pointer instead.
-		AimLeft = Bind("AimLeft", InputControlType.RightStickLeft);
-		AimRight = Bind("AimRight", InputControlType.RightStickRight);
-		AimUp = Bind("AimUp", InputControlType.RightStickUp);
-		AimDown = Bind("AimDown", InputControlType.RightStickDown);
-		Aim = CreateTwoAxisPlayerAction(AimLeft, AimRight, AimDown, AimUp);
+		PlayerAction aimLeft = Bind("AimLeft", InputControlType.RightStickLeft);
+		PlayerAction aimRight = Bind("AimRight", InputControlType.RightStickRight);
+		PlayerAction aimUp = Bind("AimUp", InputControlType.RightStickUp);
+		PlayerAction aimDown = Bind("AimDown", InputControlType.RightStickDown);
+		Aim = CreateTwoAxisPlayerAction(aimLeft, aimRight, aimDown, aimUp);
 	}
 
 	PlayerAction Bind(string name, InputControlType control)

@@ -28,20 +28,12 @@ public class tk2dTweenAlpha : MonoBehaviour
 		if (direction == 0)
 			return;
 		factor = Mathf.Clamp(factor + direction * Time.deltaTime / Duration, 0, 1);
-		float alpha = Mathf.Lerp(From, To, factor);
-		tk2dSprite sprite = GetComponent<tk2dSprite>();
+		tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
 		if (sprite != null)
 		{
 			Color color = sprite.color;
-			color.a = alpha;
+			color.a = Mathf.Lerp(From, To, factor);
 			sprite.color = color;
-		}
-		tk2dClippedSprite clipped = GetComponent<tk2dClippedSprite>();
-		if (clipped != null)
-		{
-			Color color = clipped.color;
-			color.a = alpha;
-			clipped.color = color;
 		}
 		if (factor == 0 || factor == 1)
 			direction = 0;

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		// The projection is always orthographic here.
-		public bool orthographic { get; set; } = true;
 		// Half the height of the view, in world units.
 		public float orthographicSize { get; set; } = 5f;
 

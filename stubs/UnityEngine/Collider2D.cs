@@ -110,10 +110,9 @@ namespace UnityEngine
 		}
 
 		// The ray's first hit; a ray that starts inside hits at once, as Unity's queriesStartInColliders.
-		internal bool Raycast(Vector2 origin, Vector2 direction, float maxDistance, out float distance, out Vector2 normal)
+		internal bool Raycast(Vector2 origin, Vector2 direction, float maxDistance, out float distance)
 		{
 			distance = float.PositiveInfinity;
-			normal = -direction;
 			Vector2 c;
 			float r;
 			if (Circle(out c, out r))
@@ -123,10 +122,7 @@ namespace UnityEngine
 				if (cc <= 0f)
 					distance = 0f;
 				else if (b * b - cc >= 0f && -b - (float)Math.Sqrt(b * b - cc) >= 0f)
-				{
 					distance = -b - (float)Math.Sqrt(b * b - cc);
-					normal = (origin + direction * distance - c).normalized;
-				}
 				return distance <= maxDistance;
 			}
 			var paths = WorldPaths();
@@ -144,12 +140,7 @@ namespace UnityEngine
 						continue;
 					float t = Cross(a - origin, e) / denom, u = Cross(a - origin, direction) / denom;
 					if (t >= 0f && t < distance && u >= 0f && u <= 1f)
-					{
 						distance = t;
-						normal = new Vector2(-e.y, e.x).normalized;
-						if (Dot(normal, direction) > 0f)
-							normal = -normal;
-					}
 				}
 			return distance <= maxDistance;
 		}

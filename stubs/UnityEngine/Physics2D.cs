@@ -27,9 +27,8 @@ namespace UnityEngine
 			foreach (var collider in Colliders(layerMask))
 			{
 				float d;
-				Vector2 normal;
-				if (collider.Raycast(origin, direction, distance, out d, out normal) && (hit.collider == null || d < hit.distance))
-					hit = new RaycastHit2D(collider, origin + direction * d, normal, d);
+				if (collider.Raycast(origin, direction, distance, out d) && (hit.collider == null || d < hit.distance))
+					hit = new RaycastHit2D(collider, origin + direction * d, d);
 			}
 			return hit;
 		}

@@ -1,14 +1,9 @@
-// Stand-in for Unity's Random: random numbers from System.Random, seedable with InitState.
+// Stand-in for Unity's Random: random numbers from System.Random.
 namespace UnityEngine
 {
 	public static class Random
 	{
-		static System.Random generator = new System.Random();
-
-		public static void InitState(int seed)
-		{
-			generator = new System.Random(seed);
-		}
+		static readonly System.Random generator = new System.Random();
 
 		/// <summary>Both ends included, as in Unity.</summary>
 		public static float Range(float min, float max)

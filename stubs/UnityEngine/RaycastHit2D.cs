@@ -3,19 +3,16 @@ namespace UnityEngine
 {
 	public struct RaycastHit2D
 	{
-		internal RaycastHit2D(Collider2D collider, Vector2 point, Vector2 normal, float distance)
+		internal RaycastHit2D(Collider2D collider, Vector2 point, float distance)
 		{
 			this.collider = collider;
 			this.point = point;
-			this.normal = normal;
 			this.distance = distance;
 		}
 
 		public Collider2D collider { get; private set; }
 		public Vector2 point { get; private set; }
-		public Vector2 normal { get; private set; }
 		public float distance { get; private set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 
 		public static implicit operator bool(RaycastHit2D hit)
 		{

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources: Load finds an asset file under a Resources folder below
-// Engine.AssetsPath and makes an object of the asked type named after it.
+// Engine.AssetsPath and makes a prefab named after it holding a component of the asked type.
 using System;
 using System.IO;
 using System.Linq;
@@ -17,12 +17,7 @@ namespace UnityEngine
 				.FirstOrDefault(f => Path.ChangeExtension(f.Replace('\\', '/'), null).EndsWith(wanted, StringComparison.Ordinal));
 			if (file == null)
 				return null;
-			string name = Path.GetFileNameWithoutExtension(file);
-			if (typeof(Component).IsAssignableFrom(systemTypeInstance))
-				return Engine.Prefab(name).AddComponent(systemTypeInstance);
-			var asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
-			asset.name = name;
-			return asset;
+			return Engine.Prefab(Path.GetFileNameWithoutExtension(file)).AddComponent(systemTypeInstance);
 		}
 
 		public static void UnloadUnusedAssets()

@@ -20,8 +20,6 @@ namespace UnityEngine
 
 		public Vector2 velocity { get; set; }
 		public float gravityScale { get; set; } = 1f;
-		public float mass { get; set; } = 1f;
-		public bool isKinematic { get; set; }
 		public RigidbodyConstraints2D constraints { get; set; }
 
 		public void AddForce(Vector2 force)
@@ -35,12 +33,10 @@ namespace UnityEngine
 			force += (Vector2)transform.rotation.Rotate(relativeForce);
 		}
 
-		// One step: gravity and forces change the velocity (not on a kinematic body), the velocity moves the object.
+		// One step: gravity and forces change the velocity, the velocity moves the object.
 		internal void Integrate(float dt)
 		{
-			Vector2 v = velocity;
-			if (!isKinematic)
-				v += (Physics2D.gravity * gravityScale + force / mass) * dt;
+			Vector2 v = velocity + (Physics2D.gravity * gravityScale + force) * dt;
 			force = Vector2.zero;
 			if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0)
 				v.x = 0f;

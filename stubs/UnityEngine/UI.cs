@@ -1,8 +1,7 @@
-// Stand-in for Unity UI's Text, the namespace UnityEngine.UI's label: it only holds its text.
+// Stand-in for Unity UI's Text, the namespace UnityEngine.UI's label.
 namespace UnityEngine.UI
 {
 	public class Text : Behaviour
 	{
-		public string text { get; set; }
 	}
 }

@@ -58,22 +58,21 @@ public class MenuTests
 		Host.Boot();
 		Assert.Equal("MenuScene", Go("C02-S03"));
 		Assert.Equal("MenuScene", Go("Hardcore"));
+		Save.SetBool("TutorialDone", true);
+		Assert.Equal("C01-S00", Go("NewGame"));
+		Save.SetBool("C01-S02", true);
+		Assert.True(Menu().ContinueBtn.GetComponent<UIKeyNavigation>().startsSelected);
+		Assert.Equal("C01-V01", Go("Continue"));
+
 		Save.SetBool("C02-S03", true);
 		Save.SetBool("C03-S02", true);
 		Save.SetBool("GameComplete", true);
-		Save.SetBool("TutorialDone", true);
 		FsmVariables.GlobalVariables.FindFsmInt("LastCheckpointActivated").Value = 5;
 		Assert.Equal("C02-V02", Go("C02-S03"));
 		Assert.Equal(0, FsmVariables.GlobalVariables.FindFsmInt("LastCheckpointActivated").Value);
 		Assert.Equal("C03-S02", Go("C03-S02"));
-
-		Assert.Equal("C01-S00", Go("NewGame"));
-		Assert.False(Save.GetBool("C02-S03", true));
 		Assert.Equal("C01-S00", Go("Hardcore"));
 		Assert.True(Save.GetBool("HardcoreMode", false));
-		Save.SetBool("C01-S02", true);
-		Assert.True(Menu().ContinueBtn.GetComponent<UIKeyNavigation>().startsSelected);
-		Assert.Equal("C01-V01", Go("Continue"));
 
 		Assert.Equal("Tutorial-S01", Go("Tutorial"));
 		Assert.True(GameManager.Instance.OnlyTutorial);

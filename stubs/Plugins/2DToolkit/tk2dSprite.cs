@@ -45,12 +45,6 @@ public class tk2dBaseSprite : MonoBehaviour
 		set { collection = value; }
 	}
 
-	public int spriteId
-	{
-		get { return _spriteId; }
-		set { _spriteId = value; }
-	}
-
 	// The definition of the shown sprite, null without a collection or with an id outside it.
 	public tk2dSpriteDefinition CurrentSprite
 	{

@@ -8,7 +8,7 @@ namespace DG.Tweening
 	public delegate T DOGetter<out T>();
 	public delegate void DOSetter<in T>(T pNewValue);
 
-	public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
+	public enum Ease { Linear, OutQuad }
 
 	public abstract class Tween
 	{
@@ -17,7 +17,6 @@ namespace DG.Tweening
 		internal bool complete;
 
 		internal abstract void Step(float deltaTime);
-		internal abstract void Finish();
 	}
 
 	public abstract class Tweener : Tween
@@ -54,21 +53,9 @@ namespace DG.Tweening
 			set(complete ? end : start + (end - start) * Eased(t));
 		}
 
-		internal override void Finish()
-		{
-			complete = true;
-			set(end);
-		}
-
 		float Eased(float t)
 		{
-			switch (ease)
-			{
-				case Ease.InQuad: return t * t;
-				case Ease.OutQuad: return t * (2f - t);
-				case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-				default: return t;
-			}
+			return ease == Ease.OutQuad ? t * (2f - t) : t;
 		}
 	}
 
@@ -148,13 +135,11 @@ namespace DG.Tweening
 
 	public static class TweenExtensions
 	{
-		// Safe on a null or already killed tween; complete jumps to the end value first.
-		public static void Kill(this Tween t, bool complete = false)
+		// Safe on a null or already killed tween.
+		public static void Kill(this Tween t)
 		{
-			if (t == null || !DOTween.tweens.Remove(t as FloatTweener))
-				return;
-			if (complete && !t.complete)
-				t.Finish();
+			if (t != null)
+				DOTween.tweens.Remove(t as FloatTweener);
 		}
 	}
 }

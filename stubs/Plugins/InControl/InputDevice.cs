@@ -116,10 +116,6 @@ namespace InControl
 			}
 		}
 
-		public float X { get { return x.Value; } }
-
-		public float Y { get { return y.Value; } }
-
 		public void Set(float x, float y)
 		{
 			rawX = x;
@@ -171,9 +167,7 @@ namespace InControl
 		public InputControl LeftStickX { get { return controls[InputControlType.LeftStickX]; } }
 		public InputControl LeftStickY { get { return controls[InputControlType.LeftStickY]; } }
 
-		public InputControl Action1 { get { return controls[InputControlType.Action1]; } }
 		public InputControl Action2 { get { return controls[InputControlType.Action2]; } }
-		public InputControl Action3 { get { return controls[InputControlType.Action3]; } }
 		public InputControl Action4 { get { return controls[InputControlType.Action4]; } }
 
 		public InputControl GetControl(InputControlType controlType)

@@ -14,7 +14,7 @@ namespace InControl
 	public enum Key
 	{
 		None,
-		Shift, Alt, Control, LeftShift, LeftAlt, LeftControl, RightShift, RightAlt, RightControl,
+		LeftShift, LeftAlt, LeftControl, RightShift, RightAlt, RightControl,
 		Escape, Space, Return, Tab, Backspace,
 		LeftArrow, RightArrow, UpArrow, DownArrow,
 		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
@@ -23,30 +23,23 @@ namespace InControl
 
 	public enum Mouse
 	{
-		None, LeftButton, RightButton, MiddleButton, NegativeX, PositiveX, NegativeY, PositiveY,
+		None, LeftButton, RightButton,
 	}
 
 	public abstract class PlayerActionSet
 	{
 		static readonly List<PlayerActionSet> sets = new List<PlayerActionSet>();
-		static Vector3 lastMouse;
 		readonly List<PlayerAction> actions = new List<PlayerAction>();
 		BindingSourceType lastInputType;
 
 		static PlayerActionSet()
 		{
-			lastMouse = Input.mousePosition;
 			Engine.FrameEnded += () =>
 			{
 				foreach (var set in sets.ToArray())
 					set.Scan();
-				lastMouse = Input.mousePosition;
 			};
-			Engine.Resetting += () =>
-			{
-				sets.Clear();
-				lastMouse = Input.mousePosition;
-			};
+			Engine.Resetting += sets.Clear;
 		}
 
 		protected PlayerActionSet()
@@ -75,8 +68,6 @@ namespace InControl
 		{
 			return new PlayerTwoAxisAction(negativeX, positiveX, negativeY, positiveY);
 		}
-
-		internal static Vector3 MouseDelta { get { return Input.mousePosition - lastMouse; } }
 
 		internal void Scan()
 		{
@@ -112,8 +103,7 @@ namespace InControl
 
 		public void AddDefaultBinding(Mouse control)
 		{
-			var codes = control <= Mouse.MiddleButton ? new[] { KeyCode.Mouse0 + (control - Mouse.LeftButton) } : null;
-			bindings.Add(new Binding(BindingSourceType.MouseBindingSource, codes) { mouse = control });
+			bindings.Add(new Binding(BindingSourceType.MouseBindingSource, new[] { KeyCode.Mouse0 + (control - Mouse.LeftButton) }));
 		}
 
 		// The strongest input of its bindings.
@@ -155,13 +145,12 @@ namespace InControl
 		public float Y { get { return Mathf.Clamp(positiveY.Value - negativeY.Value, -1f, 1f); } }
 	}
 
-	// One source of input for an action: keys (or mouse buttons) held in Input, a device control, or a mouse movement.
+	// One source of input for an action: keys (or mouse buttons) held in Input, or a device control.
 	internal class Binding
 	{
 		internal readonly BindingSourceType type;
 		readonly KeyCode[] keys;
 		internal InputControlType control;
-		internal Mouse mouse;
 		internal bool wasActive;
 
 		internal Binding(BindingSourceType type, KeyCode[] keys)
@@ -172,13 +161,7 @@ namespace InControl
 
 		internal static KeyCode[] Codes(Key key)
 		{
-			switch (key)
-			{
-				case Key.Shift: return new[] { KeyCode.LeftShift, KeyCode.RightShift };
-				case Key.Alt: return new[] { KeyCode.LeftAlt, KeyCode.RightAlt };
-				case Key.Control: return new[] { KeyCode.LeftControl, KeyCode.RightControl };
-				default: return new[] { (KeyCode)Enum.Parse(typeof(KeyCode), key.ToString()) };
-			}
+			return new[] { (KeyCode)Enum.Parse(typeof(KeyCode), key.ToString()) };
 		}
 
 		internal float Value
@@ -187,12 +170,7 @@ namespace InControl
 			{
 				if (keys != null)
 					return keys.Any(Input.IsHeld) ? 1f : 0f;
-				if (type == BindingSourceType.DeviceBindingSource)
-					return InputManager.ActiveDevice.GetControl(control).Value;
-				// A mouse movement of 20 pixels in a frame is a full push.
-				Vector3 delta = PlayerActionSet.MouseDelta;
-				float d = mouse == Mouse.PositiveX ? delta.x : mouse == Mouse.NegativeX ? -delta.x : mouse == Mouse.PositiveY ? delta.y : mouse == Mouse.NegativeY ? -delta.y : 0f;
-				return Mathf.Clamp(d * 0.05f, 0f, 1f);
+				return InputManager.ActiveDevice.GetControl(control).Value;
 			}
 		}
 

@@ -58,7 +58,6 @@ public class UISlider : UIProgressBar
 
 public class UIToggle : MonoBehaviour
 {
-	public bool value;
 }
 
 public class UIKeyNavigation : MonoBehaviour

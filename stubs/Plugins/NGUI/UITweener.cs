@@ -5,14 +5,11 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public float delay;
 	public float duration = 1f;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	[SerializeField] float mFactor;
 	[SerializeField] bool mForward = true;
-	bool mStarted;
-	float waited;
 
 	public void PlayForward()
 	{
@@ -33,27 +30,13 @@ public abstract class UITweener : MonoBehaviour
 	// Back to the start of the current direction: the from value when playing forward, the to value in reverse.
 	public void ResetToBeginning()
 	{
-		mStarted = false;
 		mFactor = mForward ? 0f : 1f;
 		Apply(mFactor);
 	}
 
 	void Update()
 	{
-		float delta = Time.deltaTime;
-		if (!mStarted)
-		{
-			mStarted = true;
-			waited = 0f;
-		}
-		if (waited < delay)
-		{
-			waited += delta;
-			if (waited < delay)
-				return;
-			delta = waited - delay;
-		}
-		float step = duration > 0f ? delta / duration : 1f;
+		float step = duration > 0f ? Time.deltaTime / duration : 1f;
 		mFactor += mForward ? step : -step;
 		// Within a rounding error of the end counts as the end, so n frames of duration / n finish it.
 		bool finished = mForward ? mFactor >= 0.99999f : mFactor <= 0.00001f;

@@ -25,8 +25,6 @@ public class RaycastCharacterController2D : MonoBehaviour
 	public float dashSpeed = 15f;
 	public float dashTime = 0.25f;
 	public LayerMask groundLayers = ~0;
-	// The ground where no collider lies below.
-	public float groundLevel = 0f;
 	public bool controllerActive = true;
 
 	public event Action<CharacterState, CharacterState> CharacterAnimationEvent;
@@ -125,11 +123,10 @@ public class RaycastCharacterController2D : MonoBehaviour
 	}
 
 	// The top of the nearest collider below origin, skipping triggers, this character's own colliders and any collider origin is inside;
-	// groundLevel when there is none (or -infinity when origin is already below groundLevel).
+	// -infinity when there is none.
 	float FindGround(Vector2 origin, out Collider2D ground)
 	{
 		ground = null;
-		float y = origin.y >= groundLevel ? groundLevel : float.NegativeInfinity;
 		var skipped = new List<Collider2D>();
 		try
 		{
@@ -137,7 +134,7 @@ public class RaycastCharacterController2D : MonoBehaviour
 			{
 				RaycastHit2D hit = Physics2D.Raycast(origin, new Vector2(0f, -1f), 1000f, groundLayers);
 				if (!hit)
-					return y;
+					return float.NegativeInfinity;
 				if (hit.collider.isTrigger || hit.distance <= 0f || IsOwn(hit.collider.transform))
 				{
 					// Hidden from Physics2D for this query only: no messages are sent.

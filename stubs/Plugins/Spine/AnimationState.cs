@@ -199,15 +199,5 @@ namespace Spine
 				completeListeners(this, track, loopCount);
 			return GetCurrent(track) == entry;
 		}
-
-		/// <summary>Poses the skeleton from each track's animation at its time; a finished non-looping one holds its last frame.</summary>
-		internal void Apply(Skeleton skeleton)
-		{
-			foreach (var entry in tracks.Where(t => t != null).ToArray())
-			{
-				float duration = entry.animation.duration;
-				entry.animation.Apply(skeleton, entry.loop && duration > 0 ? entry.time % duration : Math.Min(entry.time, duration));
-			}
-		}
 	}
 }

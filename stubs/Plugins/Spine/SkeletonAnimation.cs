@@ -70,7 +70,6 @@ public class SkeletonAnimation : Spine.Unity.SkeletonRenderer
 		if (skeleton == null)
 			return;
 		state.Update(Time.deltaTime * timeScale);
-		state.Apply(skeleton);
 		skeleton.UpdateWorldTransform();
 	}
 }

@@ -43,7 +43,7 @@ namespace Spine
 			found.attachments[slot + "/" + name] = attachment ?? name;
 		}
 
-		/// <summary>Host API: an animation, to which events and keys are added.</summary>
+		/// <summary>Host API: an animation, to which events are added.</summary>
 		public Animation AddAnimation(string name, float duration)
 		{
 			var animation = new Animation(name, duration);
@@ -88,8 +88,6 @@ namespace Spine
 		public readonly string name;
 		internal readonly float duration;
 		internal readonly List<KeyValuePair<float, Event>> events = new List<KeyValuePair<float, Event>>();
-		readonly Dictionary<string, List<KeyValuePair<float, float>>> rotations = new Dictionary<string, List<KeyValuePair<float, float>>>();
-		readonly Dictionary<string, List<KeyValuePair<float, string>>> attachments = new Dictionary<string, List<KeyValuePair<float, string>>>();
 
 		internal Animation(string name, float duration)
 		{
@@ -102,51 +100,6 @@ namespace Spine
 		{
 			events.Add(new KeyValuePair<float, Event>(time, new Event(new EventData(name, text))));
 			events.Sort((a, b) => a.Key.CompareTo(b.Key));
-		}
-
-		/// <summary>Host API: a key of the bone's rotation (added to its setup rotation), eased linearly between keys.</summary>
-		public void AddRotation(string bone, float time, float angle)
-		{
-			AddKey(rotations, bone, time, angle);
-		}
-
-		/// <summary>Host API: from this time on the slot shows the named attachment (null: none).</summary>
-		public void AddAttachment(string slot, float time, string attachment)
-		{
-			AddKey(attachments, slot, time, attachment);
-		}
-
-		static void AddKey<T>(Dictionary<string, List<KeyValuePair<float, T>>> timelines, string target, float time, T value)
-		{
-			List<KeyValuePair<float, T>> keys;
-			if (!timelines.TryGetValue(target, out keys))
-				timelines[target] = keys = new List<KeyValuePair<float, T>>();
-			keys.Add(new KeyValuePair<float, T>(time, value));
-			keys.Sort((a, b) => a.Key.CompareTo(b.Key));
-		}
-
-		/// <summary>Poses the skeleton at the time: only the bones and slots this animation has keys for.</summary>
-		internal void Apply(Skeleton skeleton, float time)
-		{
-			foreach (var timeline in rotations)
-			{
-				var bone = skeleton.FindBone(timeline.Key);
-				var keys = timeline.Value;
-				int i = keys.FindLastIndex(k => k.Key <= time);
-				if (bone == null)
-					continue;
-				float angle = i < 0 ? keys[0].Value : keys[i].Value;
-				if (i >= 0 && i < keys.Count - 1)
-					angle += (keys[i + 1].Value - angle) * (time - keys[i].Key) / (keys[i + 1].Key - keys[i].Key);
-				bone.rotation = bone.data.rotation + angle;
-			}
-			foreach (var timeline in attachments)
-			{
-				var slot = skeleton.FindSlot(timeline.Key);
-				int i = timeline.Value.FindLastIndex(k => k.Key <= time);
-				if (slot != null && i >= 0)
-					skeleton.Show(slot, timeline.Value[i].Value);
-			}
 		}
 	}
 
