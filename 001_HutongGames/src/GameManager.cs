@@ -86,7 +86,7 @@ public class GameManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A fresh game: no level reached yet, with the hardcore choice saved.
+	/// A new game: saved as started, with the hardcore choice; the levels reached stay unlocked.
 	/// </summary>
 	public void NewGame(bool hardcore)
 	{
