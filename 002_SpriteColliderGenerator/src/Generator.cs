@@ -71,7 +71,7 @@ namespace SpriteColliderGenerator
 
 			var textureWidth = texture.width;
 			var pixelsToUnit = textureRect.width / sprite.bounds.size.x;
-			var offset = textureRect.center - ToVector2 (sprite.bounds.center);
+			var offset = textureRect.center - ToVector2 (sprite.bounds.center) * pixelsToUnit;
 			offset.x += 1f;
 
 			var xMin = Mathf.FloorToInt (textureRect.xMin);

@@ -13,8 +13,8 @@ public class GeneratorTests
 		return Enumerable.Range(0, xy.Length / 2).Select(i => new Vector2(xy[2 * i], xy[2 * i + 1])).ToList();
 	}
 
-	// A sprite from rows of '#' and '.', the top row first, pivot in its middle.
-	static Sprite Mask(string rows, float pixelsPerUnit = 1)
+	// A sprite from rows of '#' and '.', the top row first, pivot in its middle unless given.
+	static Sprite Mask(string rows, float pixelsPerUnit = 1, Vector2? pivot = null)
 	{
 		var lines = rows.Split('|');
 		int w = lines[0].Length, h = lines.Length;
@@ -24,7 +24,7 @@ public class GeneratorTests
 				pixels[y * w + x] = lines[h - 1 - y][x] == '#' ? Color.white : Color.clear;
 		var texture = new Texture2D(w, h);
 		texture.SetPixels(pixels);
-		return Sprite.Create(texture, new Rect(0, 0, w, h), new Vector2(0.5f, 0.5f), pixelsPerUnit);
+		return Sprite.Create(texture, new Rect(0, 0, w, h), pivot ?? new Vector2(0.5f, 0.5f), pixelsPerUnit);
 	}
 
 	static List<List<Vector2>> Outline(string rows, bool fill = false, Generator.ConvexOption convex = Generator.ConvexOption.None, float pixelsPerUnit = 1)
@@ -61,6 +61,11 @@ public class GeneratorTests
 		Assert.Same(collider, go.GetComponent<PolygonCollider2D>());
 		Assert.Equal(1, collider.pathCount);
 		Assert.Contains(new Vector2(0.5f, 0.5f), collider.GetPath(0));
+
+		// A pivot at the bottom left puts the block above and right of the object's origin.
+		Generator.Generate(go, Mask("##|##", 2, Vector2.zero), c => c.a > 0.5f);
+		foreach (var corner in V(0, 0, 0, 1, 1, 1, 1, 0))
+			Assert.Contains(corner, collider.GetPath(0));
 	}
 
 	[Fact]
