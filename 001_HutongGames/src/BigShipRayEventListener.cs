@@ -18,6 +18,12 @@ public class BigShipRayEventListener : MonoBehaviour {
 		// deals Damage through the health FSM.
 		this.playgroundEvent.particleEvent+= OnParticleCCollision;
 	}
+
+	void OnDestroy () {
+		if(this.playgroundEvent != null) {
+			this.playgroundEvent.particleEvent-= OnParticleCCollision;
+		}
+	}
 	
 	private void OnParticleCCollision (PlaygroundEventParticle particle) {
 

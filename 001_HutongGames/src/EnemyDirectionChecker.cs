@@ -29,6 +29,7 @@ public class EnemyDirectionChecker : DirectionChecker2D {
 		// Any string other than "Left" or "Right" gives the negation of CurrentDirection. At this
 		// point that is still its default value.
 		this.CurrentDirection = GetDirectionFromString(this.StartingDirection);
+		this.lastPosition = this.enemyManager.transform.position.x;
 	}		
 
 	protected virtual void Update () {
@@ -46,7 +47,7 @@ public class EnemyDirectionChecker : DirectionChecker2D {
 			this.lastPosition = this.enemyManager.transform.position.x;
 		}
 		else
-		if(!enemyManager.State.Equals("AimWalking") && !enemyManager.State.Equals("Aiming")){	
+		if(!enemyManager.State.Equals("AimWalking") && !enemyManager.State.Equals("aiming")){	
 			if(this.enemyManager.Movement.x < 0 && this.CurrentDirection != GetDirectionFromString("Left")) {
 				this.CurrentDirection = GetDirectionFromString("Left");
 				this.CheckOrientation();

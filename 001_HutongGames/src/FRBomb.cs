@@ -29,7 +29,7 @@ public class FRBomb : MonoBehaviour {
 		float normalizedX = -toTarget.x * 1.1f / FlyTime * GrenadeGravity;
 
 		//By doing this we can "push" the grenade when we launch it, and pull it down to simulate the gravity
-		float normalizedY =  (toTarget.y + 0.5f) * FlyTime / FlyTime * GrenadeGravity;
+		float normalizedY =  (-toTarget.y + 0.5f) * FlyTime / FlyTime * GrenadeGravity;
 
 		return new Vector2 { x = normalizedX, y = normalizedY };
 	}

@@ -30,10 +30,10 @@ public class HUDFPS : MonoBehaviour
 
 	void Update()
 	{		
-		timeleft -= Time.deltaTime;
+		timeleft -= Time.unscaledDeltaTime;
 		// Per-frame rates are scaled by timeScale, so slow motion reads lower and a paused game
 		// reads 0.
-		accum += Time.timeScale/Time.deltaTime;
+		accum += Time.timeScale/Time.unscaledDeltaTime;
 		++frames;
 
 		// Interval ended - update GUI text and start new interval

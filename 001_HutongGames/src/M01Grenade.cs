@@ -62,8 +62,9 @@ public class M01Grenade : MonoBehaviour {
 		// For example a target 8 units to the right with flyTime 1 gives x = 8*7.5 = 60. A flyTime
 		// of 0 divides by zero.
 		velocityXFSM = ((-delta.x/(((flyTime)))))*factorvel;
-		// This reduces to (dy+1.5)*flyTime*7.5. For example dy 0 and flyTime 1 gives 11.25.
-		velocityYFSM = (((delta.y+1.5f)*(flyTime)*(flyTime))/(((flyTime))))*factorvel;	
+		// This reduces to (dy+1.5)*flyTime*7.5, dy being the target's height above. For example
+		// dy 0 and flyTime 1 gives 11.25.
+		velocityYFSM = (((-delta.y+1.5f)*(flyTime)*(flyTime))/(((flyTime))))*factorvel;	
 		return new Vector2(velocityXFSM,velocityYFSM);
 	}
 
@@ -83,7 +84,7 @@ public class M01Grenade : MonoBehaviour {
 		}
 
 		velocityXFSM = ((-delta.x/(((flyTime)))))*factorvel;
-		velocityYFSM = (((delta.y+1.5f)*(flyTime)*(flyTime))/(((flyTime))))*factorvel;	
+		velocityYFSM = (((-delta.y+1.5f)*(flyTime)*(flyTime))/(((flyTime))))*factorvel;	
 		return new Vector2(velocityXFSM,velocityYFSM);
 	}
 }

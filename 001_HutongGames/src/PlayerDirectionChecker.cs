@@ -45,12 +45,12 @@ public class PlayerDirectionChecker : DirectionChecker2D {
 
                         // Flips only when the input points against the current facing, so
                         // CheckOrientation and the camera call run only on a real turn.
-                        if (!characterManager.Skeleton.skeleton.flipX && characterManager.PlayerInput.x < 0f)
+                        if (characterManager.Skeleton.skeleton.flipX == Invert && characterManager.PlayerInput.x < 0f)
                         {
                             CurrentDirection = GetDirectionFromString("Left");
                             CheckOrientation();
                         }
-                        else if (characterManager.Skeleton.skeleton.flipX && characterManager.PlayerInput.x > 0f)
+                        else if (characterManager.Skeleton.skeleton.flipX != Invert && characterManager.PlayerInput.x > 0f)
                         {
                             CurrentDirection = GetDirectionFromString("Right");
                             CheckOrientation();

@@ -1151,7 +1151,7 @@ public class PlayerInput : RaycastCharacterInput
 					dashReady = false;
 					dashDirection = "Right";
 				}
-			} else if (!dashReady) {
+			} else if (!gameManager.InputIncontrol.PlayerInputScheme.Dash.IsPressed && !dashReady) {
 				dashReady = true;
 			}
 		}

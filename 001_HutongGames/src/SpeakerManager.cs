@@ -76,6 +76,7 @@ public class SpeakerManager : MonoBehaviour
 	{
 		if(string.Compare(state.ToString(), "balloon_change", true) == 0)
 		{
+			Balloon.state.Complete -= AnimationCompleted;
 			Label.gameObject.SetActive(false);
 			if(Option1Selector != null)
 			{
@@ -219,8 +220,14 @@ public class SpeakerManager : MonoBehaviour
 			currentOptionLabel = Option2Label;
 			currentOptionLabel.color = selectedOptionColor;
 
-			Option1Selector.gameObject.SetActive(false);
-			Option2Selector.gameObject.SetActive(true);
+			if(Option1Selector != null)
+			{
+				Option1Selector.gameObject.SetActive(false);
+			}
+			if(Option2Selector != null)
+			{
+				Option2Selector.gameObject.SetActive(true);
+			}
 		}
 		else
 		{
@@ -228,8 +235,14 @@ public class SpeakerManager : MonoBehaviour
 			currentOptionLabel = Option1Label;
 			currentOptionLabel.color = selectedOptionColor;
 
-			Option1Selector.gameObject.SetActive(true);
-			Option2Selector.gameObject.SetActive(false);
+			if(Option1Selector != null)
+			{
+				Option1Selector.gameObject.SetActive(true);
+			}
+			if(Option2Selector != null)
+			{
+				Option2Selector.gameObject.SetActive(false);
+			}
 		}
 	}
 

@@ -62,12 +62,13 @@ public class SplashMenuDirectorDemo : MonoBehaviour
 	public void GoControllerMap()
 	{		
 		// Only the standalone controller map is used. It is activated when the fade to black
-		// completes.
+		// completes, and the screen then fades back in.
 		Time.timeScale = 1f;  
 
 		CameraFade.instance.StartAlphaFade(Color.black, false, 0.5f, 0, () => 
 		{          
 			ControllerMapStandAlone.SetActive(true);
+			CameraFade.instance.StartAlphaFade(Color.black, true, 0.5f, 0, () => { });
 		});
 	}
     #endregion

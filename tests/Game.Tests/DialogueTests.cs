@@ -200,11 +200,16 @@ public class DialogueTests
 		Assert.False(level.PlayerManager.Controller.controllerActive);
 		Assert.Equal(GameState.Play, GameManager.Instance.GameState);
 
-		// Asked again, option 1 is selected afresh.
+		// Asked again, option 1 is selected afresh; a slot without selectors still switches.
+		right.Option1Selector = right.Option2Selector = null;
 		fsm.SendEvent("Talk");
 		Host.Frames(15);
 		Tap(KeyCode.Space);
 		Host.Frames(15);
+		Assert.True(right.IsOption1Selected());
+		Tap(KeyCode.DownArrow);
+		Tap(KeyCode.UpArrow);
+		Assert.DoesNotContain(Engine.Log, line => line.StartsWith("Exception"));
 		Tap(KeyCode.Space);
 		Assert.Equal("Yes", fsm.Fsm.ActiveStateName);
 		Assert.True(level.PlayerManager.Controller.controllerActive);

@@ -123,11 +123,11 @@ public class EnemyTests
 		Assert.Equal(4, move.DistanceToTarget(target));
 		Assert.Equal(0, move.DistanceToTarget(null));
 
-		// Facing by the movement's sign, held while "Aiming"; a turn while "AimWalking" flips the aim.
+		// Facing by the movement's sign, held while aiming; a turn while "AimWalking" flips the aim.
 		move.x = -0.3f;
 		Host.Frames(1);
 		Assert.Equal(-1, facing.CurrentDirection);
-		enemy.State = "Aiming";
+		enemy.Animator.Animate("aiming", false);
 		move.x = 1;
 		Host.Frames(1);
 		Assert.Equal(-1, facing.CurrentDirection);
@@ -144,6 +144,12 @@ public class EnemyTests
 		facing.Invert = true;
 		facing.FaceToTarget(target);
 		Assert.False(skeleton.FlipX);
+
+		// Woken away from x = 0, it keeps its starting facing until it moves.
+		var still = Enemy(-5);
+		still.DirectionChecker.DirectionOrientation = true;
+		Host.Frames(1);
+		Assert.Equal(1, still.DirectionChecker.CurrentDirection);
 
 		// By position: the real change in x turns it, whatever the input says.
 		facing.DirectionOrientation = true;
@@ -302,7 +308,8 @@ public class EnemyTests
 		bomb.transform.position = new Vector3(1, 1, 0);
 		bomb.FlyTime = 2;
 		bomb.GrenadeGravity = 3;
-		Assert.True(bomb.CalculateVelocity(new Vector2(5, -1)) == new Vector2(6.6f, 7.5f));
+		// Thrown down toward a target below.
+		Assert.True(bomb.CalculateVelocity(new Vector2(5, -1)) == new Vector2(6.6f, -4.5f));
 
 		var area = new GameObject("Area").AddComponent<FRSmallAreaScript>();
 		area.transform.position = new Vector3(10, 5, 0);

@@ -65,6 +65,9 @@ public class PlayerControlTests
 		Assert.Equal("dash_right_nogun", player.Skeleton.AnimationName);
 		Host.Frames(8);
 		Assert.True(t.position.x < x - 15 * 0.25f);
+		// Held on, the button gives no second dash.
+		Host.Frames(10);
+		Assert.Equal("Running", State(level));
 		Input.Release(KeyCode.LeftShift);
 		Host.Frames(10);
 		Assert.Equal("Running", State(level));
@@ -116,6 +119,22 @@ public class PlayerControlTests
 		GameManager.Instance.GameState = Structs.GameState.Play;
 		Host.Frames(2);
 		Assert.False(player.Skeleton.skeleton.flipX);
+		Stick(0, 0);
+		Host.Frames(2);
+
+		// Art drawn facing left: Invert swaps flipX, and the stick still turns the player both ways.
+		var facing = level.Player.GetComponent<PlayerDirectionChecker>();
+		facing.Invert = true;
+		facing.ChangeDirection("Right");
+		Stick(-1, 0);
+		Host.Frames(2);
+		Assert.Equal(-1, facing.GetCurrentDirection());
+		Assert.False(player.Skeleton.skeleton.flipX);
+		Stick(1, 0);
+		Host.Frames(2);
+		Assert.True(player.Skeleton.skeleton.flipX);
+		facing.Invert = false;
+		facing.ChangeDirection("Right");
 		Stick(0, 0);
 		Host.Frames(2);
 

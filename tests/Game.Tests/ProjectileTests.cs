@@ -107,6 +107,7 @@ public class ProjectileTests
 
 		Assert.Equal(new Vector2(60, 11.25f), grenade.CalculateVelocity(1, new Vector2(10, 1)));
 		Assert.Equal(-150, grenade.CalculateVelocity(1, new Vector2(-30, 1)).x);
+		Assert.Equal(-3.75f, grenade.CalculateVelocity(1, new Vector2(10, -1)).y);
 		Time.timeScale = 0.5f;
 		Assert.Equal(new Vector2(30, 22.5f), grenade.CalculateVelocity(1, new Vector2(10, 1)));
 		Assert.Equal(new Vector2(60, 22.5f), grenade.CalculateVelocityPlatform(1, new Vector2(10, 1)));

@@ -59,6 +59,8 @@ public class ScreensTests
 		splash.GoControllerMap();
 		Host.Frames(16);
 		Assert.True(map.activeSelf);
+		Host.Frames(16);
+		Assert.Equal(0, CameraFade.instance.FadeColor.a);
 		Time.timeScale = 0;
 		splash.GoMenu();
 		Host.Frames(15);

@@ -293,6 +293,9 @@ public class SpawningTests
 		fsm.AddState("All", new PmtDestroyAllPools());
 		fsm.AddTransition(null, "ONE", "One");
 		fsm.AddTransition(null, "ALL", "All");
+		fsm.AddState("Done");
+		fsm.AddTransition("One", "FINISHED", "Done");
+		fsm.AddTransition("All", "FINISHED", "Done");
 		one.poolName = new FsmString { Value = "A" };
 		Host.Frames(1);
 		fsm.SendEvent("ONE");
@@ -301,8 +304,10 @@ public class SpawningTests
 		Assert.False(PoolManager.Pools.TryGetValue("A", out found));
 		Assert.False(a || bit);
 		Assert.True(b && other);
+		Assert.Equal("Done", fsm.Fsm.ActiveStateName);
 		fsm.SendEvent("ALL");
 		Host.Frames(1);
+		Assert.Equal("Done", fsm.Fsm.ActiveStateName);
 		Assert.False(PoolManager.Pools.TryGetValue("B", out found));
 		Assert.False(b || other);
 	}

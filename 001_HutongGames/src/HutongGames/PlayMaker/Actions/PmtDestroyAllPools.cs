@@ -19,6 +19,7 @@ namespace HutongGames.PlayMaker.Actions {
 		public override void OnEnter()
 		{
             PoolManager.Pools.DestroyAll();
+            Finish();
         }
 	}
 }

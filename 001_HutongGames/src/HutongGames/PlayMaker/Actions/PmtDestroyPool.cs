@@ -24,6 +24,7 @@ namespace HutongGames.PlayMaker.Actions
             // The name goes to the pool registry unchanged. Its instances are destroyed rather
             // than despawned, so they cannot be reused.
             PoolManager.Pools.Destroy(this.poolName.Value);
+            Finish();
         }
 	}
 }

@@ -25,7 +25,7 @@ namespace HutongGames.PlayMaker.Actions
             // Keys and variables are parallel arrays of the same length, paired by index in the
             // inspector.
             for (int i = 0; i < keys.Length; i++) {
-                if (!this.keys[i].IsNone || !this.keys[i].Value.Equals(string.Empty)) {
+                if (!this.keys[i].IsNone && !this.keys[i].Value.Equals(string.Empty)) {
                     // A key missing from the save yields 0.
                     this.variables[i].Value = GameManager.Instance.SaveGameManager.GetInt(this.keys[i].Value, 0);
                 }

@@ -24,7 +24,7 @@ namespace HutongGames.PlayMaker.Actions
             // Keys and values are parallel arrays. Writes follow array order, so if a key appears
             // twice the later value wins.
             for (int i = 0; i < keys.Length; i++) {
-                if (!this.keys[i].IsNone || !this.keys[i].Value.Equals(string.Empty)) {
+                if (!this.keys[i].IsNone && !this.keys[i].Value.Equals(string.Empty)) {
                     GameManager.Instance.SaveGameManager.SetInt(this.keys[i].Value, this.values[i].Value);
                 }
             }
