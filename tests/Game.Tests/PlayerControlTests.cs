@@ -123,7 +123,7 @@ public class PlayerControlTests
 		Host.Frames(2);
 
 		// Art drawn facing left: Invert swaps flipX, and the stick still turns the player both ways.
-		var facing = level.Player.GetComponent<PlayerDirectionChecker>();
+		var facing = player.DirectionChecker;
 		facing.Invert = true;
 		facing.ChangeDirection("Right");
 		Stick(-1, 0);
