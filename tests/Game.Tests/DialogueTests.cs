@@ -87,9 +87,9 @@ public class DialogueTests
 	static string Assets()
 	{
 		var dir = new DirectoryInfo(AppContext.BaseDirectory);
-		while (!Directory.Exists(Path.Combine(dir.FullName, "001_HutongGames")))
+		while (!Directory.Exists(Path.Combine(dir.FullName, "game", "Resources")))
 			dir = dir.Parent;
-		return Path.Combine(dir.FullName, "001_HutongGames");
+		return Path.Combine(dir.FullName, "game", "Resources");
 	}
 
 	// A vignette loader woken in the given scene and language.
