@@ -1,4 +1,4 @@
-// The host's part: plays Unity's role for a short run of either part (see DESIGN.md, "The start").
+// The host's part: plays Unity's role for a short run of either part.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

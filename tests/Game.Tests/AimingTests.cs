@@ -4,7 +4,7 @@ using Spine;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H5: aiming the gun's bones, the laser's smoothing, the explosive charge and the crosshairs.</summary>
+/// <summary>Aiming the gun's bones, the laser's smoothing, the explosive charge and the crosshairs.</summary>
 public class AimingTests
 {
 	// The rest rotations ResetAiming sets: head, body, back and front shoulders.

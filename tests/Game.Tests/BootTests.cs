@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>H1: the game manager and the save.</summary>
+/// <summary>The game manager and the save.</summary>
 public class BootTests
 {
 	[Fact]

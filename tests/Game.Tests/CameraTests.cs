@@ -2,7 +2,7 @@ using Structs;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H8: the camera rig, its zoom and focus.</summary>
+/// <summary>The camera rig, its zoom and focus.</summary>
 public class CameraTests
 {
 	static void Zoom(CameraManager cameras, float zoom)

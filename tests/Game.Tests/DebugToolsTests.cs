@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>H17: the cheat code and the stage and checkpoint pickers.</summary>
+/// <summary>The cheat code and the stage and checkpoint pickers.</summary>
 public class DebugToolsTests
 {
 	static readonly KeyCode[] Keys = { KeyCode.UpArrow, KeyCode.UpArrow, KeyCode.DownArrow, KeyCode.DownArrow, KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.B, KeyCode.A };

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>H9: dialogue balloons, option dialogs and vignettes.</summary>
+/// <summary>Dialogue balloons, option dialogs and vignettes.</summary>
 public class DialogueTests
 {
 	// A scene part: a child object with its components, its tween stopped as the scene leaves it.

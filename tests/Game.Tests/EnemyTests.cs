@@ -4,7 +4,7 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H10: enemies.</summary>
+/// <summary>Enemies.</summary>
 public class EnemyTests
 {
 	// The scene's enemy script: its Spine "Effect" events name a method of it.

@@ -1,4 +1,4 @@
-// Part 002 (G1-G3): sprite pixels to a PolygonCollider2D outline, its clean-up, and the extruded mesh.
+// The sprite collider generator: sprite pixels to a PolygonCollider2D outline, its clean-up, and the extruded mesh.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,7 +44,7 @@ public class GeneratorTests
 	}
 
 	[Fact]
-	public void G1_ASquareBlockGivesOneFourCornerPathInSpriteUnits()
+	public void ASquareBlockGivesOneFourCornerPathInSpriteUnits()
 	{
 		var go = new GameObject("Block");
 		Generator.Generate(go, Mask("##|##", 2), c => c.a > 0.5f);
@@ -69,7 +69,7 @@ public class GeneratorTests
 	}
 
 	[Fact]
-	public void G1_OutlineRules()
+	public void OutlineRules()
 	{
 		Assert.Equal(6, Outline("#.|##").Single().Count);
 		// Pixels touching only at a corner make one path through that corner twice.
@@ -100,7 +100,7 @@ public class GeneratorTests
 	}
 
 	[Fact]
-	public void G2_AColliderPathIsMadeConvexOrChamfered()
+	public void AColliderPathIsMadeConvexOrChamfered()
 	{
 		var go = new GameObject("L");
 		Generator.Generate(go, Mask("#.|##"), c => c.a > 0.5f);
@@ -123,7 +123,7 @@ public class GeneratorTests
 	}
 
 	[Fact]
-	public void G2_CleanUpRules()
+	public void CleanUpRules()
 	{
 		var square = V(0, 0, 1, 0, 2, 0, 2, 2, 0, 2, 0, 1);
 		Generator.Optimize(ref square, 0);
@@ -152,7 +152,7 @@ public class GeneratorTests
 	}
 
 	[Fact]
-	public void G3_ASquareWithAHoleIsExtrudedIntoOneMesh()
+	public void ASquareWithAHoleIsExtrudedIntoOneMesh()
 	{
 		var mesh = Generator.EdgeToMesh(Outline("###|#.#|###"), 2);
 
@@ -181,7 +181,7 @@ public class GeneratorTests
 	}
 
 	[Fact]
-	public void G3_HoleJoiningRules()
+	public void HoleJoiningRules()
 	{
 		var square = V(0, 0, 4, 0, 4, 4, 0, 4);
 		Assert.True(Generator.PolygonContainsPoint(square, new Vector2(1, 3)));

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>H7: the gun, its ammunition and the HUD.</summary>
+/// <summary>The gun, its ammunition and the HUD.</summary>
 public class GunTests
 {
 	static bool bare, gemless;

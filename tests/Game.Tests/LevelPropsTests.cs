@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>H18: the level's props.</summary>
+/// <summary>The level's props.</summary>
 public class LevelPropsTests
 {
 	static GameObject Make(string name, float x, float y, Transform parent = null)

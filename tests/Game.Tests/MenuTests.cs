@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>H2: the main menu.</summary>
+/// <summary>The main menu.</summary>
 public class MenuTests
 {
 	static SaveGameManager Save { get { return GameManager.Instance.SaveGameManager; } }

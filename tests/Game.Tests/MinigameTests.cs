@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H13: the minigames.</summary>
+/// <summary>The minigames.</summary>
 public class MinigameTests
 {
 	[Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>H16: the optimisers and the garbage collector.</summary>
+/// <summary>The optimisers and the garbage collector.</summary>
 public class OptimizerTests
 {
 	static GameObject At(string name, float x, Transform parent = null)

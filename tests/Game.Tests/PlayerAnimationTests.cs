@@ -5,7 +5,7 @@ using PathologicalGames;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H6: the player's animations, their events and effects.</summary>
+/// <summary>The player's animations, their events and effects.</summary>
 public class PlayerAnimationTests
 {
 	static string State(Level level) => level.PlayerManager.MainFSM.Fsm.ActiveStateName;

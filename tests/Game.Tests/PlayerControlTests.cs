@@ -4,7 +4,7 @@ using InControl;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H4: the player's input, read by the handler of each state of its "Main" FSM.</summary>
+/// <summary>The player's input, read by the handler of each state of its "Main" FSM.</summary>
 public class PlayerControlTests
 {
 	static string State(Level level) => level.PlayerManager.MainFSM.Fsm.ActiveStateName;

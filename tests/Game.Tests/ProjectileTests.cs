@@ -3,7 +3,7 @@ using InControl;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H11: projectiles and vehicles.</summary>
+/// <summary>Projectiles and vehicles.</summary>
 public class ProjectileTests
 {
 	// A projectile's object, asleep until its scripts are added, and its "Main" FSM.

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>H3: splash, credits and end screens.</summary>
+/// <summary>Splash, credits and end screens.</summary>
 public class ScreensTests
 {
 	static GameManager Manager { get { return GameManager.Instance; } }

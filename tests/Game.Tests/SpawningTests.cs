@@ -7,7 +7,7 @@ using Spine;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H14: spawning and effects.</summary>
+/// <summary>Spawning and effects.</summary>
 public class SpawningTests
 {
 	const float Dt = 0.25f;

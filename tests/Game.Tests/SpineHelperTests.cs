@@ -4,7 +4,7 @@ using Spine;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H15: the Spine helpers.</summary>
+/// <summary>The Spine helpers.</summary>
 public class SpineHelperTests
 {
 	static SkeletonAnimation Skeleton(GameObject go)

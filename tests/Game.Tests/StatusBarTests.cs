@@ -3,7 +3,7 @@ using ParticlePlayground;
 using UnityEngine;
 using Xunit;
 
-/// <summary>H12: status bars and overlays.</summary>
+/// <summary>Status bars and overlays.</summary>
 public class StatusBarTests
 {
 	[Fact]
