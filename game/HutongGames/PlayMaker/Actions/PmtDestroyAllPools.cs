@@ -2,7 +2,6 @@ using UnityEngine;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using PathologicalGames;
-using HutongGames.PlayMaker;
 
 namespace HutongGames.PlayMaker.Actions {
 	
