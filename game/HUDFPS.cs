@@ -37,7 +37,7 @@ public class HUDFPS : MonoBehaviour
 		++frames;
 
 		// Interval ended - update GUI text and start new interval
-		if( (double) timeleft <= 0.0)
+		if( timeleft <= 0.0)
 		{
 			// Average of the per-frame rates: 30 frames at 60 give accum near 1800, so the label
 			// shows 60.

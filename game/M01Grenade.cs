@@ -49,7 +49,7 @@ public class M01Grenade : MonoBehaviour {
 		float factorvel = 7.5f;
 		float velocityXFSM = 0;
 		float velocityYFSM = 0;
-		Vector2 ownPos = (Vector2)(this.gameObject.transform.position);
+		Vector2 ownPos = this.gameObject.transform.position;
 		flyTime = flyTime/Time.timeScale;
 
 		Vector2 delta;
@@ -72,7 +72,7 @@ public class M01Grenade : MonoBehaviour {
 		float factorvel = 7.5f;
 		float velocityXFSM = 0;
 		float velocityYFSM = 0;
-		Vector2 ownPos = (Vector2)(this.gameObject.transform.position);
+		Vector2 ownPos = this.gameObject.transform.position;
 		flyTime = flyTime/Time.timeScale;
 
 		Vector2 delta;
