@@ -270,8 +270,7 @@ namespace SpriteColliderGenerator
 					// Converts a padded grid index back to a texture coordinate, then moves it
 					// into sprite-local units. The extra +1 on offset.x cancels the left padding
 					// column.
-					var point = (new Point (index, textureWidth).FromIndex ().ToVector2 () - offset) / pixelsToUnit;
-					return point;
+					return (new Point (index, textureWidth).FromIndex ().ToVector2 () - offset) / pixelsToUnit;
 				}).ToList ();
 			}).ToList ();
 
@@ -485,13 +484,11 @@ namespace SpriteColliderGenerator
 					z += ToVector2 (vertices[i] - vertices[(i+1) % verticesCount]).magnitude / thickness;
 				}
 
-				var mesh = new Mesh () {
+				meshes [pathIndex] = new Mesh () {
 					vertices = vertices,
 					triangles = triangles,
 					uv = uv,
 				};
-
-				meshes [pathIndex] = mesh;
 			}
 
 			while (pathIndex < meshes.Length) {
@@ -713,20 +710,20 @@ namespace SpriteColliderGenerator
 				var holeStartIndex = minConnection.holeIndex;
 				// When the two polygons share a vertex, the hole is spliced in at that vertex with
 				// no duplicate. Otherwise the hole's start vertex is repeated to close the bridge.
-				var oneLinIn = polygon [insertIndex] == hole [holeStartIndex];
+				var sharesVertex = polygon [insertIndex] == hole [holeStartIndex];
 
-				var pre1Poly = polygon.Where ((v2, i) => i <= insertIndex);
-				var post2Poy = polygon.Where ((v2, i) => i >= insertIndex + (oneLinIn ? 1 : 0));
+				var prePoly = polygon.Where ((v2, i) => i <= insertIndex);
+				var postPoly = polygon.Where ((v2, i) => i >= insertIndex + (sharesVertex ? 1 : 0));
 
 				var holeCount = hole.Count;
-				var holeVertices = new Vector2[holeCount + (oneLinIn ? 0 : 1)];
+				var holeVertices = new Vector2[holeCount + (sharesVertex ? 0 : 1)];
 				for (var i = 0; i < holeCount; i++)
 					holeVertices [i] = hole [(holeStartIndex + i) % holeCount];
-				if (! oneLinIn)
+				if (! sharesVertex)
 					holeVertices [holeCount] = holeVertices [0];
 
 				// The hole is reversed so that it winds opposite to the outer polygon.
-				polygon = pre1Poly.Concat(holeVertices.Reverse()).Concat(post2Poy).ToList();
+				polygon = prePoly.Concat(holeVertices.Reverse()).Concat(postPoly).ToList();
 			}
 		}
 
