@@ -54,16 +54,16 @@ public class BloodParticles : MonoBehaviour {
 
 			for(int i = 0; i < Particles; i++)
 			{
-                GameObject profile = PoolManager.Pools["FX_Pool"].Spawn(ParticleImage.transform, positionSpawn, Quaternion.identity).gameObject;
+                GameObject particle = PoolManager.Pools["FX_Pool"].Spawn(ParticleImage.transform, positionSpawn, Quaternion.identity).gameObject;
 
 				// A MinScale of 0 keeps the prefab's own scale.
 				if ( MinScale != 0)
 				{
 					float localScale = Random.Range(MinScale, MaxScale);
-					profile.transform.localScale = new Vector3( localScale, localScale , 1f);
+					particle.transform.localScale = new Vector3( localScale, localScale , 1f);
 				}
 				Vector2 forceDir = new Vector2(Random.Range(MinForceX, MaxForceX) * parentMult,  Random.Range(MinForceY, MaxForceY));
-				Rigidbody2D rigidbody = profile.GetComponent<Rigidbody2D>();
+				Rigidbody2D rigidbody = particle.GetComponent<Rigidbody2D>();
 				rigidbody.AddForce(forceDir);
 			}
 		}

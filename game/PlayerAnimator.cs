@@ -471,9 +471,9 @@ public class PlayerAnimator : MonoBehaviour {
             {
                 // Only the horizontal offset counts; Mathf.Sign returns 1 for zero, so a target
                 // straight above or below faces right.
-                float distanceBetweenPlayerYTarget = playerManager.PlayerInput.TargetPosition.Value.transform.position.x - transform.position.x;
+                float distanceBetweenPlayerAndTarget = playerManager.PlayerInput.TargetPosition.Value.transform.position.x - transform.position.x;
 
-                if (Mathf.Sign(distanceBetweenPlayerYTarget) == 1f)
+                if (Mathf.Sign(distanceBetweenPlayerAndTarget) == 1f)
                 {
                     playerManager.DirectionChecker.ChangeDirection("Right");
                 }

@@ -1165,15 +1165,15 @@ public class PlayerInput : RaycastCharacterInput
 	private bool CheckExplode()
 	{
 		
-		bool _state = false;
+		bool result = false;
 		// An explosion needs a bullet already in flight and the explosive gem still selected.
 		// Otherwise Shoot fires normally in the aiming states.
 		if ((playerManager.ExplosiveBullet != null) && (playerManager.GunManager.GetActualGem().Type == GemType.Explosive ))
 		{
-			_state=true;
+			result=true;
 		}
 		
-		return _state;
+		return result;
 	}
 	
 	/**
@@ -1269,9 +1269,9 @@ public class PlayerInput : RaycastCharacterInput
 	/**
 	 * Toogle the jump option.
 	 */
-	public void EnableJump(bool var)
+	public void EnableJump(bool enable)
 	{
-		CanJump = var;
+		CanJump = enable;
 	}
 	
 	#region Get&Set

@@ -17,14 +17,14 @@ public class PlayerSearchLight : MonoBehaviour
         light2d.OnReachedGameObjects += waveReach;
 	}
 
-    void waveReach(GameObject[] g)
+    void waveReach(GameObject[] reachedObjects)
     {
         string name = string.Empty;
 
         // Once set, later waves skip the name scan.
         if (!PlayerFinded)
         {
-            foreach (GameObject obj in g)
+            foreach (GameObject obj in reachedObjects)
             {
                 name = obj.name;
                 if(name == "Player")

@@ -13,9 +13,9 @@ public class SelectStageDebug : MonoBehaviour
 	{
 		mList = GetComponent<UIPopupList>();
 		
-		foreach (string go in Stages)
+		foreach (string stage in Stages)
 		{
-			mList.items.Add(go);
+			mList.items.Add(stage);
 		}
 
 		mList.value = SceneManager.GetActiveScene().name;
