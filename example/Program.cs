@@ -73,15 +73,7 @@ public static class Program
 		}
 
 		int width = rows[0].Length, height = rows.Length;
-		// Texture rows go from the bottom, the file's from the top.
-		var pixels = new Color[width * height];
-		for (var y = 0; y < height; y++)
-			for (var x = 0; x < width; x++)
-				pixels[y * width + x] = rows[height - 1 - y][x] == '#' ? Color.white : Color.clear;
-		var texture = new Texture2D(width, height);
-		texture.SetPixels(pixels);
-		texture.Apply();
-		var sprite = Sprite.Create(texture, new Rect(0, 0, width, height), new Vector2(0.5f, 0.5f), 1);
+		var sprite = MaskSprite(rows, 1, new Vector2(0.5f, 0.5f));
 
 		var gameObject = new GameObject(Path.GetFileNameWithoutExtension(file));
 		Generator.Generate(gameObject, sprite, c => c.a > 0.5f, fill, convex);
@@ -99,6 +91,21 @@ public static class Program
 		var mesh = Generator.EdgeToMesh(paths);
 		Console.WriteLine("mesh: {0} vertices, {1} triangles", mesh.vertices.Length, mesh.triangles.Length / 3);
 		return 0;
+	}
+
+	/// <summary>A sprite whose pixels are a mask's rows ('#' solid, '.' empty), the top row first.</summary>
+	public static Sprite MaskSprite(string[] rows, float pixelsPerUnit, Vector2 pivot)
+	{
+		int width = rows[0].Length, height = rows.Length;
+		// Texture rows go from the bottom, the mask's from the top.
+		var pixels = new Color[width * height];
+		for (var y = 0; y < height; y++)
+			for (var x = 0; x < width; x++)
+				pixels[y * width + x] = rows[height - 1 - y][x] == '#' ? Color.white : Color.clear;
+		var texture = new Texture2D(width, height);
+		texture.SetPixels(pixels);
+		texture.Apply();
+		return Sprite.Create(texture, new Rect(0, 0, width, height), pivot, pixelsPerUnit);
 	}
 
 	static string Format(Vector2 point)

@@ -16,15 +16,7 @@ public class GeneratorTests
 	// A sprite from rows of '#' and '.', the top row first, pivot in its middle unless given.
 	static Sprite Mask(string rows, float pixelsPerUnit = 1, Vector2? pivot = null)
 	{
-		var lines = rows.Split('|');
-		int w = lines[0].Length, h = lines.Length;
-		var pixels = new Color[w * h];
-		for (var y = 0; y < h; y++)
-			for (var x = 0; x < w; x++)
-				pixels[y * w + x] = lines[h - 1 - y][x] == '#' ? Color.white : Color.clear;
-		var texture = new Texture2D(w, h);
-		texture.SetPixels(pixels);
-		return Sprite.Create(texture, new Rect(0, 0, w, h), pivot ?? new Vector2(0.5f, 0.5f), pixelsPerUnit);
+		return Program.MaskSprite(rows.Split('|'), pixelsPerUnit, pivot ?? new Vector2(0.5f, 0.5f));
 	}
 
 	static List<List<Vector2>> Outline(string rows, bool fill = false, Generator.ConvexOption convex = Generator.ConvexOption.None, float pixelsPerUnit = 1)
